@@ -1,0 +1,107 @@
+/*
+ * Spawns a character locally on every machine instead of through Network.Instantiate. OnSelectChar
+ * stores the chosen class and sends a buffered SpawnPlayer RPC to everyone. Each receiver builds
+ * the prefab from its own charClass, hooks it to LevelControl, the main camera and every
+ * "Enemy"-tagged object. It then gives the prefab's two NetworkViews the view IDs carried by the
+ * RPC. charClass must be set before the RPC runs, because SpawnPlayer reads the field and does not
+ * take the class as a parameter.
+ */
+using UnityEngine;
+
+public class SpawnPrefab : MonoBehaviour {
+	
+
+public Transform chaserPrefab;
+public Transform commandoPrefab;
+public Transform tracerPrefab;
+public Transform saboteurPrefab;
+private string charClass;
+private NetworkPlayer localPlayer;
+private NetworkViewID localTransformViewID;
+private NetworkViewID localAnimationViewID;
+private bool isInstantiated = false;
+
+private UnityScript.Lang.Array playerInfo = new UnityScript.Lang.Array();
+ public void OnSelectChar(string chartype){
+	charClass = chartype;
+	// AllBuffered includes the sender, so this machine runs SpawnPlayer too, after charClass has
+	// been set above.
+	networkView.RPC("SpawnPlayer", RPCMode.AllBuffered, localPlayer, localTransformViewID, localAnimationViewID);
+	isInstantiated = true;
+}
+
+public void OnPlayerDisconnected(NetworkPlayer player) {
+	Debug.Log("Server destroying player");
+	// Group 0 is a NetworkView's default group, so this removes that player's buffered RPCs sent
+	// in it before destroying their objects.
+	Network.RemoveRPCs(player, 0);
+	Network.DestroyPlayerObjects(player);
+}
+
+
+
+public void selectedChar(GameObject target){
+
+	GameObject[] players = GameObject.FindGameObjectsWithTag("Enemy");
+	// Every object tagged "Enemy" gets a selectChar message with the new character.
+	foreach (GameObject ua in players) ua.SendMessage("selectChar", target);
+}
+
+[RPC]
+public void SpawnPlayer (NetworkPlayer playerIdentifier, NetworkViewID transformViewID, NetworkViewID animationViewID) {
+
+Debug.Log("Instantiating player " + playerIdentifier);
+//Spawn the player's character prefab 
+Transform character = null;
+
+	// All four classes spawn at (1,4,0) with no rotation. An unset or unmatched charClass leaves
+	// character null.
+	if(charClass == "Chaser"){
+	 character = (Transform)Instantiate(chaserPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
+	 
+	 if(charClass == "Commando"){
+	 character = (Transform)Instantiate(commandoPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
+	 
+	 if(charClass == "Tracer"){
+	 character = (Transform)Instantiate(tracerPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
+	 
+	 if(charClass == "Saboteur"){
+	 character = (Transform)Instantiate(saboteurPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
+	 
+	 character.name = charClass;
+ GetComponent<LevelControl>().player_controller = character.GetComponent<CharacterControl>(); 
+ 
+ 
+ Camera.main.SendMessage("selectChar", character);
+ selectedChar(character.gameObject);
+ NetworkView[] nViews = character.GetComponents<NetworkView>();
+	// View IDs are given by position: the first NetworkView gets the transform ID and the second
+	// the animation ID. Any count other than two only logs and assigns nothing.
+	if (nViews.Length != 2)   
+		Debug.Log("Error while spawning player, prefab should have 2 network views, has " + nViews.Length);
+	else {
+		nViews[0].viewID = transformViewID;
+		nViews[1].viewID = animationViewID;
+		//If we were the one who spawned the prefab...
+		if (playerIdentifier == localPlayer) {
+			//...register ourselves to receive input from the user
+			Debug.Log("Enabling user input as this is the local player");
+			character.GetComponent<CharacterControl>().enabled = true;
+			GetComponent<LevelControl>().player_controller = character.GetComponent<CharacterControl>();
+			Camera.main.SendMessage("selectChar", character);
+		} 
+		//Otherwise...
+		else if (Network.isServer ){
+			// Only the server keeps a record of non-local players. playerInfo.length counts these
+			// records.
+			PlayerInfo player = new PlayerInfo();
+			player.transformViewID = transformViewID;
+			player.animationViewID = animationViewID;
+			player.player = playerIdentifier;
+			playerInfo.Add(player);
+			Debug.Log("There are now " + playerInfo.length + " players active");
+		}
+
+	}
+}
+}
