@@ -21,7 +21,7 @@ public class BasicVectorShapes : MonoBehaviour
 
 	public Color lineColor;
 
-	private VectorLine vectorline;
+	public VectorLine vectorline;
 
 	public BasicVectorShapes()
 	{

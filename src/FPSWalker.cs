@@ -53,11 +53,11 @@ public class FPSWalker : MonoBehaviour
 		CharacterController component = (CharacterController)GetComponent(typeof(CharacterController));
 		if (Input.GetKey(KeyCode.Alpha1) || Input.GetKey(KeyCode.Keypad1))
 		{
-			RuntimeServices.SetProperty(GetComponent("Reticle Changer"), "ReticleType", "Default");
+			RuntimeServices.SetProperty(GetComponent("ci"), "ReticleType", "Default");
 		}
 		if (Input.GetKey(KeyCode.Alpha2) || Input.GetKey(KeyCode.Keypad2))
 		{
-			RuntimeServices.SetProperty(GetComponent("Reticle Changer"), "ReticleType", "Tank");
+			RuntimeServices.SetProperty(GetComponent("ci"), "ReticleType", "Tank");
 		}
 		if (grounded)
 		{
@@ -110,7 +110,7 @@ public class FPSWalker : MonoBehaviour
 	public virtual void OnGUI()
 	{
 		GUI.Label(new Rect(10f, 10f, 450f, 20f), "Press 1 to go to enter standard reticle and 2 to enter a secondary reticle.");
-		GUI.Label(new Rect(10f, 24f, 200f, 20f), "Reticle Type: " + UnityRuntimeServices.GetProperty(GetComponent("Reticle Changer"), "ReticleType"));
+		GUI.Label(new Rect(10f, 24f, 200f, 20f), "Reticle Type: " + UnityRuntimeServices.GetProperty(GetComponent("ci"), "ReticleType"));
 		if (GUI.Button(new Rect(10f, 44f, 150f, 20f), "Toggle Fullscreen"))
 		{
 			Screen.fullScreen = !Screen.fullScreen;

@@ -9,7 +9,7 @@ public class LevelControl : MonoBehaviour
 	public Texture2D commando_icon;
 	public Texture2D tracer_icon;
 	public Texture2D saboteur_icon;
-	private object player_controller;
+	public object player_controller;
 	private bool char_selected;
 	public string remoteIP = "127.0.0.1";
 	public int remotePort = 25000;

@@ -8,6 +8,8 @@ public class PlayerNetworkSetup : MonoBehaviour
 	[NonSerialized] public int playerNumber;
 	private StatusController statusController;
 
+	public bool isMine { get { return owner == Network.player; } }
+
 	[RPC]
 	public virtual void SetPlayer(NetworkPlayer newPlayer, string characterClass)
 	{

@@ -16,7 +16,7 @@ public class TriggerAction : MonoBehaviour
 	public TriggeredActions triggeredAction;
 	public float moveSpeed;
 	private bool isTriggered;
-	private float startTime;
+	public float startTime;
 	public bool isActive;
 	public Vector3 newPosition;
 	private bool paused;

@@ -21,7 +21,7 @@ public class WeaponController : MonoBehaviour
 	public bool serverLeftMouseInput;
 	public bool serverRightMouseInput;
 	private Vector3 serverAimVector;
-	private LineRenderer laserRender;
+	[System.NonSerialized] public LineRenderer laserRender;
 	private Ray ray;
 	private RaycastHit hit;
 	[System.NonSerialized]
