@@ -125,7 +125,7 @@ public static class Scenes {
 		var aimOrigin = Child(bone, "AimOrigin", new Vector3(0, 0.3f, 0));
 		var aimOriginSpecial = Child(bone, "AimOriginSpecial", new Vector3(0, 0.3f, 0));
 		var aimForward = Child(bone, "AimForward", Vector3.zero);
-		aimForward.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		// Looks along the model's forward (+z), which faces the screen side once the body turns (y 90 or 270).
 		var gunParent = Child(aimOrigin, "GunParent", Vector3.zero);
 		var strap = Child(bone, "WeaponStrap", new Vector3(0, 0.2f, -0.3f));
 		var forcefield = Child(bone, "Forcefield", Vector3.zero);
@@ -151,10 +151,14 @@ public static class Scenes {
 		status.healthPoints = 100;
 		status.equippedWeapon = Weapons.P15;
 		player.AddComponent<PlayerNetworkSetup>();
-		player.AddComponent<OfflineInput>();
+		if (!online) player.AddComponent<OfflineInput>();
 		player.AddComponent<NetworkInput>();
 		var movement = player.AddComponent<MovementController>();
 		movement.userInput = true;
+		// Jump tuning as the prefab holds it (per second: the script scales by deltaTime).
+		movement.movement.jumpInterval = 9;
+		movement.movement.jumpDrag = 6;
+		movement.movement.doubleJumpEnabled = true;
 		var aim = player.AddComponent<GunAimController>();
 		aim.aimForward = aimForward.transform;
 		aim.aimOrigin = aimOrigin.transform;
@@ -357,10 +361,10 @@ public static class Scenes {
 		control.AddComponent<AuthorizationController>();
 		var menu = control.AddComponent<AuthMenuController>();
 		var container = new GameObject("AuthMenu");
+		container.transform.position = new Vector3(0.5f, 0.5f, 0);
 		menu.menuContainer = container.transform;
 		GUITexture Face(string name, float x, float y) {
 			var face = Child(container, name, Vector3.zero).AddComponent<GUITexture>();
-			face.transform.position = new Vector3(0.5f, 0.5f, 0);
 			face.pixelInset = new Rect(x, y, 64, 64);
 			return face;
 		}

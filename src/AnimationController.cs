@@ -63,7 +63,7 @@ gunAimController = (GunAimController)GetComponent("GunAimController");
 }
 public void Update(){
 //server does the animation updates
-if(networkSetup.isMine || Network.isServer){
+if((networkSetup.isMine && statusController.online) || Network.isServer){
 	ChooseAnimation();
 	AnimateCharacter(currentAnimation);
 	if(statusController.online){

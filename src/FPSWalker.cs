@@ -1,7 +1,7 @@
 /*
  * Moves a first-person CharacterController once per physics step from walk, sprint, jump and duck
  * input plus gravity. It stores whether that move landed, for the next step. Number keys set
- * ReticleType on the "Reticle Changer" component, and OnGUI reads it back to show it.
+ * ReticleType on the reticle changer (ci), and OnGUI reads it back to show it.
  */
 using System;
 using Boo.Lang;

@@ -24,6 +24,9 @@ private bool isInstantiated = false;
 private UnityScript.Lang.Array playerInfo = new UnityScript.Lang.Array();
  public void OnSelectChar(string chartype){
 	charClass = chartype;
+	localPlayer = Network.player;
+	localTransformViewID = Network.AllocateViewID();
+	localAnimationViewID = Network.AllocateViewID();
 	// AllBuffered includes the sender, so this machine runs SpawnPlayer too, after charClass has
 	// been set above.
 	networkView.RPC("SpawnPlayer", RPCMode.AllBuffered, localPlayer, localTransformViewID, localAnimationViewID);

@@ -777,7 +777,7 @@ public class SpecialController : MonoBehaviour
 
     public virtual void HandleCollide()
     {
-        StartCoroutine(GrappleOff());
+        if (statusController.playerClass == "Chaser") StartCoroutine(GrappleOff());
     }
 
     #endregion

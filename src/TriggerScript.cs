@@ -25,7 +25,7 @@ public class TriggerScript : MonoBehaviour
 	public AudioClip triggerRing;
 	private AudioSource audiosource;
 	public bool isActive;
-	private float accuracy;
+	private float accuracy = 1;
 	private bool triggeredFront;
 
 	public TriggerScript (){ accuracyBonus = 5; }
@@ -208,7 +208,7 @@ public class TriggerScript : MonoBehaviour
 		audiosource.clip = triggerRing;
 		audiosource.Play();
 		// Float division rounded up: accuracyBonus 5 with accuracy 2 gives 2.5, so 3 points;
-		// accuracy is whatever the last TriggerFront stored.
+		// accuracy is whatever the last TriggerFront stored, 1 if none (the player).
 		int extscore = Mathf.CeilToInt(accuracyBonus / accuracy);
 		int pts = RuntimeServices.UnboxInt32(UnityRuntimeServices.Invoke(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)),"AddScore",new object[] {(object) extscore},typeof(MonoBehaviour)));
 		iTween.RotateAdd(gameObject, iTween.Hash(@"amount", new Vector3(0, 360, 0), "time", 1));

@@ -447,6 +447,8 @@ namespace UnityEngine {
 			Time.frameCount++;
 			Time.time += dt;
 			fixedAccumulator += dt;
+			Time.deltaTime = dt;
+			StartNew();
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f) {
 				fixedAccumulator -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
@@ -454,7 +456,7 @@ namespace UnityEngine {
 				Physics.Simulate(Time.fixedDeltaTime);
 			}
 			Time.deltaTime = dt;
-			foreach (var b in Live()) if (!b.started) { b.started = true; var r = Guard(b, "Start") as IEnumerator; if (r != null && !b.destroyed) StartRoutine(b, r); }
+			StartNew();
 			foreach (var b in Live()) Guard(b, "Update");
 			RunRoutines();
 			foreach (var b in Live()) Guard(b, "LateUpdate");
@@ -465,6 +467,9 @@ namespace UnityEngine {
 			foreach (var d in destroys.ToArray()) if (d.Value <= Time.time + 1e-5f) { destroys.Remove(d); DestroyNow(d.Key); }
 			scene.RemoveAll(g => g.destroyed);
 			if (pendingLevel.HasValue) { int n = pendingLevel.Value; pendingLevel = null; LoadScene(n); }
+		}
+		static void StartNew() {
+			foreach (var b in Live()) if (!b.started) { b.started = true; var r = Guard(b, "Start") as IEnumerator; if (r != null && !b.destroyed) StartRoutine(b, r); }
 		}
 		public static void Run(float seconds, float dt = 1f / 60f) {
 			int frames = Math.Max(1, (int)Math.Round(seconds / dt));

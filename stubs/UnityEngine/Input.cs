@@ -98,11 +98,27 @@ namespace UnityEngine {
 		public static void SetMouseButton(int button, bool pressed) { mouse.Set(button, pressed); }
 		public static void SetTouches(params Touch[] current) { touches = current ?? new Touch[0]; }
 
-		internal static void BeginFrame() { buttons.BeginFrame(); keys.BeginFrame(); mouse.BeginFrame(); }
+		internal static void BeginFrame() { buttons.BeginFrame(); keys.BeginFrame(); mouse.BeginFrame(); MouseEvents(); }
+
+		// The engine's OnMouseDrag for GUI elements: the GUITexture under the mouse when button 0 goes
+		// down gets it every frame while the button is held.
+		static GameObject dragged;
+		static void MouseEvents() {
+			if (mouse.Down(0)) {
+				dragged = null;
+				foreach (var go in Engine.SceneObjects()) {
+					var t = (GUITexture)go.GetComponent(typeof(GUITexture));
+					if (t != null && t.enabled && go.active && t.HitTest(mousePosition)) dragged = go;
+				}
+			}
+			if (!mouse.Get(0)) dragged = null;
+			if (dragged) dragged.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+		}
 		internal static void Reset() {
 			axes.Clear(); buttons.Clear(); keys.Clear(); mouse.Clear();
 			touches = new Touch[0];
 			mousePosition = Vector3.zero;
+			dragged = null;
 			Screen.width = 800; Screen.height = 600; Screen.fullScreen = false; Screen.showCursor = true;
 			GUI.Reset();
 		}

@@ -158,6 +158,7 @@ namespace UnityEngine {
 			go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo(me, time, first), SendMessageOptions.DontRequireReceiver);
 			return copy;
 		}
+		public static NetworkViewID AllocateViewID() { return new NetworkViewID(++nextViewID, me); }
 		public static void Destroy(GameObject go) {
 			var v = go.networkView;
 			if (Connected) Post(new NetworkRecord { ViewID = v != null ? v.viewID : NetworkViewID.unassigned, Method = "Destroy", Mode = RPCMode.Others, Args = new object[0], Sender = me }, false);

@@ -231,6 +231,7 @@ namespace UnityEngine {
 			var bodies = new List<Rigidbody>();
 			foreach (var go in Engine.SceneObjects())
 				if (go.activeSelf) foreach (var c in go.components) if (c is Rigidbody rb && !rb.destroyed) bodies.Add(rb);
+			Separate(bodies, Live());   // contacts at the start of the step (a body a script moved into a collider) come first
 			foreach (var rb in bodies) {
 				if (rb.isKinematic) { rb.acceleration = Vector3.zero; continue; }
 				rb.velocity += ((rb.useGravity ? gravity : Vector3.zero) + rb.acceleration) * dt;
@@ -274,6 +275,12 @@ namespace UnityEngine {
 			}
 			touching = now;
 
+			Separate(bodies, cols);
+			foreach (var s in sends) s();
+		}
+
+		// Pushes bodies out of solid colliders they overlap and stops their velocity into them.
+		static void Separate(List<Rigidbody> bodies, List<Collider> cols) {
 			foreach (var rb in bodies) {
 				if (rb.isKinematic || rb.destroyed) continue;
 				foreach (var mine in cols.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
@@ -291,7 +298,6 @@ namespace UnityEngine {
 						if (v[axis] * sign < 0f) { v[axis] = 0f; rb.velocity = v; }
 					}
 			}
-			foreach (var s in sends) s();
 		}
 
 		// Colliders on active scene objects, enabled and not destroyed.
