@@ -127,12 +127,13 @@ public static class Scenes {
 		var aimForward = Child(bone, "AimForward", Vector3.zero);
 		// Looks along the model's forward (+z), which faces the screen side once the body turns (y 90 or 270).
 		var gunParent = Child(aimOrigin, "GunParent", Vector3.zero);
+		gunParent.transform.localRotation = Quaternion.Euler(0, -90, 0);	// a gun shoots along its +x (barrel.right): turned onto the aim
 		var strap = Child(bone, "WeaponStrap", new Vector3(0, 0.2f, -0.3f));
 		var forcefield = Child(bone, "Forcefield", Vector3.zero);
-		forcefield.AddComponent<MeshRenderer>().enabled = false;
-		var shield = forcefield.AddComponent<SphereCollider>();
-		shield.radius = 1.2f;
-		shield.enabled = false;
+		forcefield.AddComponent<MeshRenderer>();
+		forcefield.AddComponent<Animation>();
+		forcefield.AddComponent<SphereCollider>().radius = 1.2f;
+		forcefield.transform.localScale = Vector3.zero;	// the shield shows by its scale (SpecialController)
 		forcefield.layer = 9;
 		var attachedHook = Child(bone, "AttachedHook", new Vector3(0.3f, 0.3f, 0));
 		attachedHook.AddComponent<MeshRenderer>();
@@ -171,6 +172,11 @@ public static class Scenes {
 		animation.standPos = 0;
 		animation.crouchPos = -0.3f;
 		player.animation.clip = new AnimationClip("Idle");
+		for (int n = 1; n <= 2; n++) {
+			var swap = new AnimationClip("WeaponSwap" + n);
+			swap.AddEvent(new AnimationEvent { functionName = "ChangeWeaponMesh", intParameter = n, time = 0.3f });
+			player.animation.AddClip(swap, swap.name);
+		}
 		var weapons = player.AddComponent<WeaponController>();
 		weapons.weaponsList = new[] { Gun("Gun", Bullet("Bullet", 10, false), true) };
 		weapons.attachPoint = gunParent.transform;
@@ -340,6 +346,10 @@ public static class Scenes {
 		controller.dieAudio = new AudioClip("turretdie");
 		controller.reloadAudio = new AudioClip("turretreload");
 		turret.AddComponent<TurretScores>();
+		// TurretScores sends OnDeathTrigger here: a death trigger with nothing linked yet.
+		var death = turret.AddComponent<TriggerScript>();
+		death.triggerAction = TriggerActions.TriggerObject;
+		death.triggerObjects = new Transform[0];
 		return turret;
 	}
 

@@ -161,7 +161,7 @@ public class GrappleControl : MonoBehaviour{
 				grapplePoint = hit.point;
 				
 				
-				SendMessageUpwards("GrappleOn");
+				SendMessageUpwards("GrappleOn", hit.point);
 				ropeLength = Vector3.Distance(hit.point, transform.position);
 			}//If the hook is fired but didn't hit anything, 
 			else {

@@ -50,6 +50,7 @@ public class GrapplingHook : MonoBehaviour {
 	public virtual void  Update (){
 		
 		//==================Hook controls==================
+		if (Input.GetMouseButtonDown(1)) { ropeRender.enabled = true; StartCoroutine(ShootHook()); }
 		if (grappleOn) {
 			UpdateRope();
 			
@@ -154,6 +155,7 @@ public class GrapplingHook : MonoBehaviour {
 				grappleJoint.connectedBody = chaserRigid; 	//grappleJoint connected to Chaser; 			
 				grappleJoint.spring = 1;
 				grappleJoint.damper = 0.2f;
+				grappleJoint.maxDistance = Vector3.Distance(hit.point, transform.position); 	//Set the length of the rope here
 
 				chaserRigid.isKinematic = false;
 				

@@ -22,7 +22,7 @@ public class NetworkInput : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (Network.player == networkSetup.owner)
+		if (statusController.online && Network.player == networkSetup.owner)
 		{
 			verticalInput = Input.GetAxisRaw("Vertical");
 			horizontalInput = Input.GetAxis("Horizontal");

@@ -64,6 +64,7 @@ public class Ninjarope : MonoBehaviour
 		if (grappleOn)
 		{
 			UpdateRope();
+			if (Input.GetMouseButtonUp(1)) StowHook();
 			
 			if (Input.GetAxis("Vertical") != 0)
 			{

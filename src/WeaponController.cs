@@ -184,7 +184,7 @@ public class WeaponController : MonoBehaviour
 			
 				if (Input.GetButtonDown("Reload")) {
 					StartCoroutine_Auto(Reload());
-					this.SendMessage("DisableForcefield");
+					if (statusController.playerClass == "Tracer") this.SendMessage("DisableForcefield");
 					leftMouseInput = false;
 				}
 			}

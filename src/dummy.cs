@@ -266,7 +266,7 @@ public class TurretController : UnityEngine.MonoBehaviour {
                 audio.PlayOneShot(dieAudio);
                 // Only the turret holder is removed at once; the root object, with its audio
                 // source, stays for one more second before it is destroyed.
-                UnityEngine.Object.Destroy((UnityEngine.Object) this.turretHolder);     //destroy the turret object
+                UnityEngine.Object.Destroy((UnityEngine.Object) this.turretHolder.gameObject);     //destroy the turret object
                 //if an air based turret, turn off the character controller so it can drop to the ground
                 if (turretType == TurretTypes.Air) UnityEngine.Object.Destroy((UnityEngine.Object) this.GetComponent(typeof(UnityEngine.CharacterController)));
                 yield return (UnityEngine.WaitForSeconds) new UnityEngine.WaitForSeconds(1);

@@ -176,6 +176,7 @@ public class LevelTests : World {
 		int score = level.ringScore;
 		turretGo.SendMessage("OnHit", Hit(30));
 		turretGo.SendMessage("OnHit", Hit(30));
+		turretGo.SendMessage("OnHit", Hit(30));
 		Assert.Equal(score + 500, level.ringScore);
 		Assert.Equal(-10, turret.turretHP);
 		Engine.Step(1 / 60f);

@@ -75,6 +75,11 @@ public class NetworkTests : World {
 		Assert.False(remote);
 		Assert.True(host);
 		Assert.DoesNotContain(Network.Buffered, r => r.ViewID == remoteView || r.Group == 1);
+
+		Press("Disconnect");
+		Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
+		Assert.False(host);
+		Assert.NotNull(GUI.Find("Start Server"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -179,31 +184,118 @@ public class NetworkTests : World {
 
 	[Fact]
 	public void Sync() {
-		var host = Host("saboteur");
-		var remote = Join(1, "Tracer");
+		var host = Host("tracer");
+		var remote = Join(1, "Saboteur");
 		var view = remote.networkView.viewID;
 		Engine.Run(1f);
 		Network.Outbox.Clear();
 
-		Network.ReceiveRPC(view, "SendMovementInput", new NetworkPlayer(1), -1f, 0f);
+		Network.ReceiveRPC(view, "SendMovementInput", new NetworkPlayer(1), 1f, 0f);
 		float x = remote.transform.position.x;
 		Engine.Run(0.5f);
-		System.Console.WriteLine("DBG " + x + " " + remote.transform.position + " " + remote.GetComponent<NetworkInput>().serverHorizontalInput + " " + remote.GetComponent<MovementController>().enabled);
-		Assert.True(remote.transform.position.x < x - 1);
-		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "UpdateAnimation" && r.Mode == RPCMode.Others && Equals(r.Args[0], -1f));
+		Assert.True(remote.transform.position.x > x + 1);
+		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "UpdateAnimation" && r.Mode == RPCMode.Others && Equals(r.Args[0], 1f));
 		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "SendPos" && (Vector3)r.Args[0] == remote.transform.position);
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "AnimateCharacter");
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "AimGun");
 
+		Network.ReceiveRPC(view, "SendMovementInput", new NetworkPlayer(1), 0f, 0f);
 		Network.Outbox.Clear();
 		Input.mousePosition = new Vector3(700, 300, 0);
 		Input.SetMouseButton(0, true);
 		Engine.Step(Frame);
 		Input.SetMouseButton(0, false);
-		Engine.Run(0.1f);
+		Engine.Run(1.1f);
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "InstantiateNetworkBullet");
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "SyncSound" && Equals(r.Args[0], "Gunshot1"));
 		Assert.Contains(Network.Outbox, r => r.Method == "SyncBullet");
+		Assert.Contains(Network.Outbox, r => r.Method == "SyncBulletDeath");
+		Network.ReceiveRPC(view, "SendFireInput", new NetworkPlayer(1), true, false, Vector3.right);
+		Engine.Step(Frame);
+		Network.ReceiveRPC(view, "SendFireInput", new NetworkPlayer(1), false, false, Vector3.right);
+		Engine.Run(0.1f);
+		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "InstantiateNetworkBullet" && (Vector3)r.Args[2] == Vector3.right);
+
+		Network.Outbox.Clear();
+		var status = remote.GetComponent<StatusController>();
+		int hp = status.healthPoints;
+		remote.transform.Find("Torso").SendMessage("OnHit", new HitInfo(30, remote.transform.position, Vector3.left));
+		Assert.Equal(hp - 30, status.healthPoints);
+		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "UpdateStatus" && Equals(r.Args[0], hp - 30));
+		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "SyncSound" && Equals(r.Args[0], "Hit"));
+		var turret = Scenes.Turret(new Vector3(40, 0.5f, 0));
+		turret.AddComponent<NetworkView>();
+		turret.GetComponent<TurretController>().online = true;
+		turret.SendMessage("OnHit", new HitInfo(10, turret.transform.position, Vector3.left));
+		Assert.Contains(Network.Outbox, r => r.ViewID == turret.networkView.viewID && r.Method == "UpdateStatus" && Equals(r.Args[0], 40));
+
+		PressSpecial();
+		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "SyncForcefield");
+		Assert.Empty(Engine.Errors);
+	}
+
+	static void Receive(GameObject on, string method, params object[] args) {
+		Network.ReceiveRPC(on.networkView.viewID, method, new NetworkPlayer(0), args);
+	}
+
+	[Fact]
+	public void ClientSendsInputAndAppliesWhatArrives() {
+		Open();
+		Press("Connect");
+		var mine = Arrive("Saboteur", 1);
+		var other = Arrive("Tracer", 0);
+		Network.Outbox.Clear();
+		Input.SetAxis("Horizontal", 1);
+		Engine.Step(Frame);
+		var input = Network.Outbox.Single(r => r.Method == "SendMovementInput");
+		Assert.Equal(mine.networkView.viewID, input.ViewID);
+		Assert.Equal(RPCMode.Server, input.Mode);
+		Assert.Equal(new object[] { 1f, 0f }, input.Args);
+		Assert.Contains(Network.Outbox, r => r.ViewID == mine.networkView.viewID && r.Method == "SendFireInput" && r.Mode == RPCMode.Server);
+		Assert.DoesNotContain(Network.Outbox, r => r.ViewID == other.networkView.viewID);
+
+		Receive(other, "AnimateCharacter", "Run");
+		Receive(other, "AimGun", 0.5f, true);
+		Receive(other, "UpdateStatus", 70);
+		Receive(other, "SyncSound", "Hit");
+		Receive(other, "SyncForcefield", Quaternion.Euler(0, 0, 45));
+		Receive(other, "HandleSpecial", true);
+		Receive(other, "InstantiateNetworkBullet", new Vector3(3, 2, 0), Quaternion.identity, Vector3.right);
+		Engine.Run(0.1f);
+		Assert.True(other.animation.IsPlaying("Run"));
+		Assert.Equal(0.5f, other.animation["AimUp"].weight);
+		Assert.Equal(70, other.GetComponent<StatusController>().healthPoints);
+		Assert.Contains(other.audio.Played, c => c.name == "grunt");
+		Assert.Equal(45, other.transform.Find("Bip01/Forcefield").rotation.eulerAngles.z, 1);
+		Assert.True(other.GetComponent<StatusController>().specialMode);
+		var bullet = Engine.SceneObjects().Single(g => g.GetComponent<BulletController>());
+		Assert.True(bullet.GetComponent<BulletController>().isFakeBullet);
+		Assert.Contains(other.audio.Played, c => c.name == "gunshot2");
+
+		Receive(bullet, "SyncBullet", new Vector3(5, 2, 0), Quaternion.identity);
+		Assert.Equal(new Vector3(5, 2, 0), bullet.transform.position);
+		Receive(bullet, "SyncBulletDeath", new Vector3(6, 2, 0), Quaternion.identity);
+		Assert.Contains(Engine.SceneObjects(), g => g.name == "Spark(Clone)");
+		Engine.Run(1.1f);
+		Assert.False(bullet);
+
+		var turret = Scenes.Turret(new Vector3(20, 0.5f, 0));
+		turret.AddComponent<NetworkView>();
+		Receive(turret, "UpdateStatus", 25);
+		Assert.Equal(25, turret.GetComponent<TurretController>().turretHP);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void InterpolationPlacesCopyBetweenStates() {
+		Open();
+		Press("Connect");
+		var other = Arrive("Tracer", 0);
+		Receive(other, "SendPos", new Vector3(0, 1, 0), Quaternion.identity);
+		Engine.Step(0.1f);
+		Receive(other, "SendPos", new Vector3(2, 1, 0), Quaternion.identity);
+		Engine.Step(0.05f);
+		Assert.Equal(1, other.transform.position.x, 2);
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // Records messages the player's own scripts send, as another script on the player would receive them.
 public class PlayerProbe : MonoBehaviour {
@@ -13,9 +12,6 @@ public class PlayerProbe : MonoBehaviour {
 
 // The player's jobs in an offline level of the example (jobs 3-7): input through OfflineInput and the mouse.
 public class PlayerTests : World {
-	readonly ITestOutputHelper o;
-	public PlayerTests(ITestOutputHelper o) { this.o = o; }
-
 	static GameObject Level(int scene, string player) {
 		Scenes.Register();
 		Engine.LoadScene(scene);
@@ -72,9 +68,7 @@ public class PlayerTests : World {
 		Assert.True(move.isDoubleJumping);
 		Assert.Equal("DoubleJump", p.animation.Playing);
 		Input.SetAxis("Vertical", 0);
-		float top = 0;
-		for (int i = 0; i < 180 && !body.isGrounded; i++) { Frames(1); top = Mathf.Max(top, p.transform.position.y); }
-		o.WriteLine("top " + top);
+		for (int i = 0; i < 180 && !body.isGrounded; i++) Frames(1);
 		Assert.True(body.isGrounded);
 		Frames(2);
 		Assert.Equal(new[] { "PlayLanded" }, probe.got);
@@ -88,7 +82,6 @@ public class PlayerTests : World {
 		Engine.Run(0.5f);
 		Assert.True(p.transform.position.y <= 3.01f);
 		Assert.False(move.canDoubleJump);
-		o.WriteLine(string.Join("\n", Engine.Log.Where(l => l.Contains("Exception")).Distinct().Take(3)));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -136,6 +129,7 @@ public class PlayerTests : World {
 		Assert.Equal("P15", weapons.currentWeapon.name);
 		Assert.Same(p.transform.Find("Bip01/AimOrigin/GunParent"), weapons.currentWeapon.parent);
 		Assert.True(weapons.laserRender.enabled);
+		Assert.True(Vector3.Dot(weapons.weaponStats.barrel.right, p.GetComponent<GunAimController>().aimVector) > 0.99f);
 		Assert.Equal(-5.5f, weapons.laserHitPos.x, 2);
 		Assert.Equal(weapons.laserHitPos, weapons.laserRender.GetPosition(1));
 		var dot = GameObject.Find("LaserDot(Clone)");
@@ -149,7 +143,7 @@ public class PlayerTests : World {
 		Assert.NotNull(bullet);
 		Assert.Contains("gunshot1", p.audio.Played.Select(c => c.name));
 		Assert.True(weapons.currentWeapon.Find("MuzzleFlash").renderer.enabled);
-		Assert.Equal("Fire", p.animation.Playing);
+		Assert.True(p.animation.IsPlaying("Fire"));
 		AimAt(target, 20);
 		Assert.Equal(new[] { "OnHit 10" }, probe.got);
 		Assert.NotNull(GameObject.Find("Spark(Clone)"));
@@ -157,7 +151,287 @@ public class PlayerTests : World {
 		AimAt(target, 60);
 		Assert.Null(GameObject.Find("Spark(Clone)"));
 		Assert.Null(GameObject.Find("Bullet(Clone)"));
-		o.WriteLine(string.Join("\n", Engine.Log.Where(l => l.Contains("Exception")).Distinct().Take(3)));
+		Assert.Empty(Engine.Errors);
+	}
+
+	static int Shots(GameObject p) { return p.audio.Played.Count(c => c.name == "gunshot1"); }
+
+	static void Click(Vector3 target) {
+		Input.SetMouseButton(0, true);
+		AimAt(target);
+		Input.SetMouseButton(0, false);
+		AimAt(target, 15);
+	}
+
+	[Fact]
+	public void ClipEmptiesAndReloadRefillsIt() {
+		var p = Level(2, "Saboteur");
+		var target = new Vector3(-5.5f, 1.6f, 0);
+		AimAt(target, 10);
+		for (int i = 0; i < 7; i++) Click(target);
+		Assert.Equal(6, Shots(p));
+		Assert.True(p.GetComponent<WeaponController>().reloading);
+		Assert.Contains("reload", p.audio.Played.Select(c => c.name));
+		Assert.True(p.animation.IsPlaying("Reload"));
+		AimAt(target, 50);
+		Click(target);
+		Assert.Equal(7, Shots(p));
+		// The Reload button refills a part-used clip after reloadTime.
+		Input.SetButton("Reload", true);
+		AimAt(target);
+		Input.SetButton("Reload", false);
+		AimAt(target, 65);
+		for (int i = 0; i < 7; i++) Click(target);
+		Assert.Equal(13, Shots(p));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void RaycastAndAutomaticWeapons() {
+		var p = Level(2, "Saboteur");
+		var weapons = p.GetComponent<WeaponController>();
+		var probe = GameObject.Find("Wall").AddComponent<PlayerProbe>();
+		var target = new Vector3(-5.5f, 1.6f, 0);
+		AimAt(target, 10);
+		weapons.weaponStats.isProjectile = false;
+		Input.SetMouseButton(0, true);
+		AimAt(target);
+		Assert.Equal(-5.5f, GameObject.Find("Bullet(Clone)").transform.position.x, 1);
+		AimAt(target, 2);
+		Assert.Equal(new[] { "OnHit 10" }, probe.got);
+		// Automatic: held down, it fires by fireRate (0.2 s) until the clip is empty.
+		weapons.weaponStats.automatic = true;
+		AimAt(target, 40);
+		Assert.Equal(4, Shots(p));
+		Input.SetMouseButton(0, false);
+		AimAt(target, 30);
+		Assert.Equal(4, Shots(p));
+		Assert.Empty(Engine.Errors);
+	}
+
+	static void Hit(GameObject p, string zone, int damage) {
+		var part = p.transform.Find(zone);
+		part.SendMessage("OnHit", new HitInfo(damage, part.position, Vector3.left));
+	}
+
+	[Fact]
+	public void PlayerTakesDamageAndDies() {
+		var p = Level(2, "Saboteur");
+		var status = p.GetComponent<StatusController>();
+		Frames(2);
+		Hit(p, "Head", 10);
+		Assert.Equal(85, status.healthPoints);
+		Hit(p, "Torso", 10);
+		Assert.Equal(75, status.healthPoints);
+		Hit(p, "Legs", 10);
+		Assert.Equal(68, status.healthPoints);
+		Assert.Equal(3, p.audio.Played.Count(c => c.name == "grunt"));
+		Frames(1);
+		Assert.Equal("HP:68", GameObject.Find("Health").GetComponent<TextMesh>().text);
+
+		// A grounded kill: Death, the controls stop, and the level reloads after 2 s.
+		Hit(p, "Torso", 80);
+		Assert.Equal(-12, status.healthPoints);
+		Assert.Contains("death", p.audio.Played.Select(c => c.name));
+		Assert.True(p.animation.IsPlaying("Death"));
+		Assert.False(p.GetComponent<MovementController>().enabled);
+		Assert.False(p.GetComponent<WeaponController>().enabled);
+		Engine.Run(1.9f);
+		Assert.Same(p, GameObject.Find("Saboteur"));
+		Engine.Run(0.2f);
+		var again = GameObject.Find("Saboteur");
+		Assert.NotSame(p, again);
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Equal(100, again.GetComponent<StatusController>().healthPoints);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AnAirborneKillWaitsForTheLanding() {
+		var p = Level(2, "Saboteur");
+		var status = p.GetComponent<StatusController>();
+		Input.SetAxis("Vertical", 1);
+		Frames(10);
+		Hit(p, "Head", 100);
+		Assert.True(status.isDead);
+		Assert.DoesNotContain("death", p.audio.Played.Select(c => c.name));
+		Assert.True(p.GetComponent<MovementController>().enabled);
+		Input.SetAxis("Vertical", 0);
+		while (!p.GetComponent<CharacterController>().isGrounded) Frames(1);
+		Frames(1);
+		Assert.False(status.isDead);
+		Assert.Equal(100, status.healthPoints);
+		Assert.Contains("death", p.audio.Played.Select(c => c.name));
+		Assert.False(p.GetComponent<MovementController>().enabled);
+		Engine.Run(2.1f);
+		Assert.NotSame(p, GameObject.Find("Saboteur"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	static void Press(string button, Vector3 aim) {
+		Input.SetButton(button, true);
+		AimAt(aim);
+		Input.SetButton(button, false);
+	}
+
+	[Fact]
+	public void ClassSpecials() {
+		var p = Level(2, "Saboteur");
+		var status = p.GetComponent<StatusController>();
+		var weapons = p.GetComponent<WeaponController>();
+		var wall = GameObject.Find("Wall");
+		var probe = wall.AddComponent<PlayerProbe>();
+		var low = new Vector3(-5.5f, 1.3f, 0);
+		AimAt(low, 30);
+		float cameraZ = Camera.main.transform.position.z;
+		Press("Special", low);
+		Assert.True(status.specialMode);
+		AimAt(low, 60);
+		Assert.InRange(Camera.main.transform.position.z, cameraZ - 5.2f, cameraZ - 4.8f);
+		Assert.Equal("EXXPRO", weapons.currentWeapon.name);
+		Assert.Same(p.transform.Find("Bip01/WeaponStrap"), p.GetComponent<SpecialController>().weapon1.parent);
+		Assert.Equal(-5.5f, weapons.laserHitPos.x, 2);
+
+		// A rocket flies along the aim and homes on the laser point as it moves up the wall.
+		Input.SetMouseButton(0, true);
+		AimAt(low);
+		Input.SetMouseButton(0, false);
+		var rocket = GameObject.Find("Rocket(Clone)");
+		Assert.NotNull(rocket);
+		Assert.Contains("gunshot2", p.audio.Played.Select(c => c.name));
+		var high = new Vector3(-5.5f, 4f, 0);
+		AimAt(high, 45);
+		Assert.Equal(new[] { "OnHit 40" }, probe.got);
+		var explosion = GameObject.Find("Explosion(Clone)");
+		Assert.True(explosion.transform.position.y > 2.5f);
+
+		Press("Special", high);
+		Assert.False(status.specialMode);
+		AimAt(high, 60);
+		Assert.InRange(Camera.main.transform.position.z, cameraZ - 0.2f, cameraZ + 0.2f);
+		Assert.Equal("P15", weapons.currentWeapon.name);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TracerShieldGoesUpOnlyStandingStill() {
+		var p = Level(10, "Tracer");
+		var status = p.GetComponent<StatusController>();
+		var shield = p.transform.Find("Bip01/Forcefield");
+		var aim = new Vector3(3, 2, 0);
+		Input.SetAxis("Horizontal", -1);
+		AimAt(aim, 5);
+		Press("Special", aim);
+		AimAt(aim, 5);
+		Assert.False(status.specialMode);
+		Assert.Equal(Vector3.zero, shield.localScale);
+		Input.SetAxis("Horizontal", 0);
+		AimAt(aim, 5);
+		Press("Special", aim);
+		AimAt(aim, 5);
+		Assert.True(status.specialMode);
+		Assert.True(shield.localScale.x > 1);
+		Assert.True(shield.animation.IsPlaying("Enter"));
+		Assert.Contains("shieldup", p.audio.Played.Select(c => c.name));
+		Assert.False(p.GetComponent<WeaponController>().laserRender.enabled);
+		// Moving drops it.
+		Input.SetAxis("Horizontal", -1);
+		AimAt(aim, 15);
+		Assert.False(status.specialMode);
+		Assert.Equal(Vector3.zero, shield.localScale);
+		Assert.Contains("shielddown", p.audio.Played.Select(c => c.name));
+		Assert.True(p.GetComponent<WeaponController>().laserRender.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SpecialNeedsAuthorization() {
+		var p = Level(2, "Saboteur");
+		p.GetComponent<StatusController>().authorized = false;
+		var aim = new Vector3(-3, 2, 0);
+		Press("Special", aim);
+		AimAt(aim, 30);
+		Assert.False(p.GetComponent<StatusController>().specialMode);
+		Assert.Equal("P15", p.GetComponent<WeaponController>().currentWeapon.name);
+	}
+
+	[Fact]
+	public void CommandoSniperEndsWhenMoving() {
+		GameObject p = null;
+		Engine.Build(() => {
+			var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraScrolling));
+			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(0, 2, -15);
+			p = Scenes.Player("Commando", false);
+			p.transform.position = new Vector3(0, 1.01f, 0);
+			var status = p.GetComponent<StatusController>();
+			status.playerClass = "Commando";
+			status.authorized = true;
+			camera.GetComponent<CameraScrolling>().target = p.transform;
+			var ground = new GameObject("Ground");
+			ground.transform.position = new Vector3(0, -0.5f, 0);
+			ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 4);
+		});
+		var weapons = p.GetComponent<WeaponController>();
+		var aim = new Vector3(5, 2, 0);
+		AimAt(aim, 30);
+		float cameraZ = Camera.main.transform.position.z;
+		Press("Special", aim);
+		AimAt(aim, 90);
+		Assert.True(p.GetComponent<StatusController>().specialMode);
+		Assert.Equal("SNIPER", weapons.currentWeapon.name);
+		Assert.InRange(Camera.main.transform.position.z, cameraZ - 10.2f, cameraZ - 9.8f);
+		Input.SetAxis("Horizontal", 1);
+		AimAt(aim, 90);
+		Assert.False(p.GetComponent<StatusController>().specialMode);
+		Assert.Equal("P15", weapons.currentWeapon.name);
+		Assert.InRange(Camera.main.transform.position.z, cameraZ - 0.2f, cameraZ + 0.2f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ChaserHookSwingsAndSettles() {
+		var p = Level(18, "Chaser");
+		var hook = GameObject.Find("Hook(Clone)");
+		var attached = p.transform.Find("Bip01/AttachedHook");
+		var movement = p.GetComponent<MovementController>();
+		var up = new Vector3(-5.5f, 5, 0);
+		AimAt(up, 30);
+		Press("Special", up);
+		AimAt(up, 5);
+		Assert.True(p.GetComponent<StatusController>().specialMode);
+		// Shoot: the hook flies to the wall above and attaches; held, the Chaser swings toward it.
+		Input.SetMouseButton(0, true);
+		AimAt(up);
+		Assert.Contains("grappleshoot", p.audio.Played.Select(c => c.name));
+		Assert.True(hook.GetComponent<LineRenderer>().enabled);
+		Assert.False(attached.renderer.enabled);
+		AimAt(up, 11);
+		Assert.True(Vector2.Distance(up, hook.transform.position) < 0.05f);
+		Assert.True(movement.isGrappling);
+		Assert.True(p.animation.IsPlaying("SwingMid"));
+		AimAt(up, 10);
+		Assert.True(p.transform.position.x < -2 && p.transform.position.y > 2);
+		// At the wall it vaults and lets go (or the button is released): it falls, lands and settles; the hook comes back.
+		Input.SetMouseButton(0, false);
+		for (int i = 0; i < 300 && movement.isGrappling; i++) AimAt(up);
+		AimAt(up, 30);
+		Assert.True(p.GetComponent<CharacterController>().isGrounded);
+		Assert.Equal(0f, p.transform.eulerAngles.x);
+		Assert.False(hook.GetComponent<LineRenderer>().enabled);
+		Assert.True(attached.renderer.enabled);
+
+		// A miss: the hook flies out along the aim and returns.
+		var sky = p.transform.position + new Vector3(0, 10, 0);
+		Input.SetMouseButton(0, true);
+		AimAt(sky);
+		Input.SetMouseButton(0, false);
+		AimAt(sky, 10);
+		Assert.True(hook.GetComponent<LineRenderer>().enabled);
+		Assert.True(hook.transform.position.y > p.transform.position.y + 8);
+		Assert.False(movement.isGrappling);
+		AimAt(sky, 30);
+		Assert.False(hook.GetComponent<LineRenderer>().enabled);
 		Assert.Empty(Engine.Errors);
 	}
 }

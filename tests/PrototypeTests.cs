@@ -19,8 +19,9 @@ public class PrototypeTests : World {
 	}
 
 	// A character as the prototype scenes hold it: controller, model child "<name>Model", GunMesh child.
-	static GameObject Character(string name) {
+	static GameObject Character(string name, params System.Type[] first) {
 		var go = new GameObject(name, typeof(CharacterController), typeof(AudioSource));
+		foreach (var t in first) go.AddComponent(t);
 		go.tag = "Player";
 		var model = Child(go, name + "Model");
 		model.AddComponent<MeshRenderer>().material = new Material();
@@ -283,8 +284,11 @@ public class PrototypeTests : World {
 		return Engine.Prefab(bullet);
 	}
 
-	// Screen point of a world point on the play plane, where the mouse must be to aim there.
-	static Vector3 Mouse(Vector3 world) {
+	// Where the mouse must be for an aimer at `from` to aim at a point on the play plane: aimers
+	// read the mouse at their own distance from the camera, then flatten it to z = 0.
+	static Vector3 Mouse(Vector3 from, Vector3 world) {
+		Transform cam = Camera.main.transform;
+		world.z = cam.position.z + Vector3.Distance(from, cam.position);
 		Vector3 p = Camera.main.WorldToScreenPoint(world);
 		p.z = 0;
 		return p;
@@ -332,19 +336,394 @@ public class PrototypeTests : World {
 		Assert.Equal(6, enemyShots.Count);
 		Assert.Equal(19, ai.clips);
 
-		Input.mousePosition = Mouse(new Vector3(0, 1, 0));
+		player.transform.position = new Vector3(-12, 0, 0);
+		Engine.Run(0.5f);
+		Assert.Equal(6, enemyShots.Count);
+		Input.mousePosition = Mouse(player.transform.position, new Vector3(0, 1, 0));
 		Engine.Step(1f / 60f);
 		for (int i = 0; i < 2; i++) {
 			Input.SetMouseButton(0, true);
 			Input.SetMouseButton(0, false);
-			Engine.Run(0.5f);
+			Engine.Run(1f);
 		}
 		Assert.Equal(2, player.GetComponent<AudioSource>().Played.Count);
-		System.IO.File.WriteAllText("/tmp/out.txt", string.Join("\n", Engine.Errors) + "\n--\n" + string.Join("\n", Engine.Log));
 		Assert.Equal(0, ai.healthPoints);
 		Assert.Equal(90f, enemy.transform.eulerAngles.z, 1);
 		Engine.Run(0.5f);
 		Assert.True(enemy == null);
+		Assert.Empty(Engine.Errors);
+	}
+
+	static void Aim(Transform gun, Vector3 direction) {
+		gun.rotation = Quaternion.LookRotation(direction);
+	}
+
+	[Fact]
+	public void PrototypeGrapples() {
+		var control = Platformer();
+		Engine.Build(() => Block("Ceiling", new Vector3(3, 6, 0), new Vector3(4, 1, 1)));
+		control.gameObject.AddComponent<GrappleShoot>();
+		Engine.Step(1f / 60f);
+		var rope = control.GetComponent<LineRenderer>();
+		Transform gun = control.transform.Find("GunMesh");
+
+		Aim(gun, new Vector3(-1, 1, 0));
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		Assert.True(rope.enabled);
+		Assert.Equal(gun.position + gun.forward * 15, rope.GetPosition(1));
+		Input.SetMouseButton(1, false);
+		Engine.Run(0.15f);
+		Assert.False(rope.enabled);
+
+		Aim(gun, new Vector3(1, 1, 0));
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		var anchor = new Vector3(4.5f, 5.5f, 0);
+		Assert.True(rope.enabled);
+		Assert.True(Vector3.Distance(anchor, rope.GetPosition(1)) < 0.01f);
+		float length = Vector3.Distance(control.transform.position, anchor);
+		Engine.Run(0.5f);
+		Assert.InRange(Vector3.Distance(control.transform.position, anchor), length - 0.3f, length + 0.3f);
+		Assert.Equal(gun.position, rope.GetPosition(0));
+		Input.SetAxis("Vertical", 1);
+		Engine.Run(4f / 60f);
+		Input.SetAxis("Vertical", 0);
+		Engine.Run(2.5f);
+		// The floor holds the body down, so the shorter rope swings it along the floor toward the anchor.
+		Assert.True(Vector3.Distance(control.transform.position, anchor) < length - 1.5f);
+		Assert.True(control.transform.position.x > 3);
+
+		Input.SetMouseButton(1, false);
+		Engine.Run(2f);
+		Assert.False(rope.enabled);
+		Assert.True(control.GetComponent<CharacterController>().isGrounded);
+		float x = control.transform.position.x;
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(0.5f);
+		Assert.True(control.transform.position.x > x + 0.5f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// GrappleControl's hook tells the character GrappleOn with the anchor; vertical input reels the
+	// rope in and out; releasing stows it (GrappleOff).
+	[Fact]
+	public void PrototypeGrappleControlReelsTheRope() {
+		GameObject chaser = null;
+		Engine.Build(() => {
+			MainCamera();
+			new GameObject("LevelControl", typeof(LevelControl));
+			Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 1));
+			Block("Ceiling", new Vector3(3, 6, 0), new Vector3(4, 1, 1));
+			chaser = Character("Chaser", typeof(GrappleControl));
+			chaser.transform.position = new Vector3(0, 1, 0);
+		});
+		Engine.Run(0.1f);
+		Aim(chaser.transform.Find("GunMesh"), new Vector3(1, 1, 0));
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		var rope = chaser.GetComponent<LineRenderer>();
+		Assert.True(rope.enabled);
+		float length = Vector3.Distance(rope.GetPosition(0), rope.GetPosition(1));
+		Assert.True(Vector3.Distance(new Vector3(4.5f, 5.5f, 0), rope.GetPosition(0)) < 0.01f);
+		Input.SetAxis("Vertical", 1);
+		Engine.Run(10f / 60f);
+		Assert.Equal(length - 0.5f, Vector3.Distance(rope.GetPosition(0), rope.GetPosition(1)), 2);
+		Input.SetAxis("Vertical", -1);
+		Engine.Run(4f / 60f);
+		Assert.Equal(length - 0.3f, Vector3.Distance(rope.GetPosition(0), rope.GetPosition(1)), 2);
+		Input.SetAxis("Vertical", 0);
+		Input.SetMouseButton(1, false);
+		Engine.Run(1f);
+		Assert.False(rope.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Holding the right button shows Sniper's laser and dot and pulls the camera back; releasing
+	// shoots along the aim: the character hit takes sniperDamage.
+	[Fact]
+	public void PrototypeSniperShot() {
+		var target = Platformer();
+		GameObject sniper = null;
+		Engine.Build(() => {
+			sniper = new GameObject("Commando", typeof(AudioSource));
+			sniper.transform.position = new Vector3(-8, 1, 0);
+			sniper.layer = 8;
+			var gun = Child(sniper, "GunMesh");
+			gun.transform.rotation = Quaternion.LookRotation(Vector3.right);
+			var s = sniper.AddComponent<Sniper>();
+			s.muzzleFlash = Child(gun, "MuzzleFlash").transform;
+			s.laserDot = Engine.Prefab(new GameObject("Dot", typeof(MeshRenderer)));
+			s.spark = Engine.Prefab(new GameObject("Spark").AddComponent<ParticleEmitter>());
+			s.sniperDamage = 30;
+		});
+		Engine.Step(1f / 60f);
+		Input.SetMouseButton(1, true);
+		Engine.Run(0.2f);
+		var laser = sniper.GetComponent<LineRenderer>();
+		Assert.True(laser.enabled);
+		Assert.Equal(-0.5f, laser.GetPosition(1).x, 3);
+		Assert.Equal(-0.5f, GameObject.Find("Dot(Clone)").transform.position.x, 3);
+		Engine.Step(1f / 60f);
+		Input.SetMouseButton(1, false);
+		Engine.Step(1f / 60f);
+		Assert.Equal(70, target.healthPoints);
+		Engine.Run(0.6f);
+		Assert.False(laser.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// ad's right button raises the forcefield and stops the character; releasing lowers it.
+	[Fact]
+	public void PrototypeForcefieldStopsMoving() {
+		var control = Platformer();
+		GameObject cube = null;
+		Engine.Build(() => {
+			cube = Child(Child(control.transform.Find("GunMesh").gameObject, "Forceshield"), "Cube");
+			cube.AddComponent<MeshRenderer>();
+			cube.active = false;
+			control.gameObject.AddComponent<ad>();
+		});
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(0.5f);
+		Input.SetMouseButton(1, true);
+		Engine.Run(0.2f);
+		Assert.True(cube.active);
+		Assert.Equal(0f, control.GetSpeed());
+		Input.SetMouseButton(1, false);
+		Engine.Run(0.5f);
+		Assert.False(cube.active);
+		Assert.True(control.GetSpeed() > 2);
+		Assert.Empty(Engine.Errors);
+	}
+
+	static void Near(Vector3 expected, Vector3 actual) {
+		Assert.True(Vector3.Distance(expected, actual) < 0.01f, "expected " + expected + ", got " + actual);
+	}
+
+	// RocketFire's right button launches a rocket and shows the laser and its dot where the gun's ray
+	// meets a wall; the rocket steers to the dot as the aim moves, explodes on contact, and tells the
+	// launcher (RocketDeath), which hides the laser and the dot.
+	[Fact]
+	public void RocketFollowsTheLaserDotAndExplodesOnContact() {
+		GameObject launcher = null;
+		Engine.Build(() => {
+			Block("Wall", new Vector3(10, 1, 0), new Vector3(1, 20, 1));
+			Block("Ceiling", new Vector3(4, 8, 0), new Vector3(10, 1, 1));
+			launcher = new GameObject("Commando", typeof(CharacterController));
+			launcher.transform.position = new Vector3(0, 1, 0);
+			Child(launcher, "GunMesh").transform.rotation = Quaternion.LookRotation(Vector3.right);
+			var rocket = new GameObject("Rocket", typeof(BoxCollider), typeof(Rigidbody));
+			rocket.layer = 8;
+			rocket.rigidbody.useGravity = false;
+			((BoxCollider)rocket.collider).size = new Vector3(0.2f, 0.2f, 0.2f);
+			Child(rocket, "RocketTrail").AddComponent<ParticleEmitter>();
+			rocket.AddComponent<RocketControl>().explosion = Engine.Prefab(new GameObject("Explosion"));
+			var fire = launcher.AddComponent<RocketFire>();
+			fire.missile = Engine.Prefab(rocket);
+			fire.laserDot = Engine.Prefab(new GameObject("Dot", typeof(MeshRenderer)));
+		});
+		Engine.Step(1f / 60f);
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		var laser = launcher.GetComponent<LineRenderer>();
+		var dot = GameObject.Find("Dot(Clone)");
+		var rocketGo = GameObject.Find("Rocket(Clone)");
+		Assert.True(laser.enabled && dot.renderer.enabled);
+		Near(new Vector3(9.5f, 1, 0), laser.GetPosition(1));
+		Near(new Vector3(9.5f, 1, 0), dot.transform.position);
+		Engine.Run(0.5f);
+		Assert.True(rocketGo.transform.position.x > 2 && rocketGo.transform.position.y == 1);
+		launcher.transform.Find("GunMesh").rotation = Quaternion.LookRotation(new Vector3(4, 6.5f, 0));
+		Engine.Step(1f / 60f);
+		Near(new Vector3(4, 7.5f, 0), dot.transform.position);
+		var trail = rocketGo.transform.Find("RocketTrail");
+		Engine.Run(3f);
+		Assert.True(rocketGo == null);
+		var boom = GameObject.Find("Explosion(Clone)");
+		Assert.InRange(boom.transform.position.y, 7.4f, 7.6f);
+		Assert.InRange(boom.transform.position.x, 3f, 5f);
+		Assert.False(trail.GetComponent<ParticleEmitter>().emit);
+		Assert.False(laser.enabled || dot.renderer.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// GrapplingHook (the Chaser's swing body, beside the Chaser under ChaserHero): the right button
+	// hangs a hook prefab at the hit with its SpringJoint on this body at the current distance;
+	// vertical input reels it; releasing stows it and hands back to the Chaser (GrappleOff). A miss
+	// shows the full 15-unit rope for 0.1 s and stows.
+	[Fact]
+	public void GrapplingHookHangsTheJointAtTheHitAndReelsIt() {
+		GameObject body = null;
+		Engine.Build(() => {
+			MainCamera();
+			new GameObject("LevelControl", typeof(LevelControl));
+			Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 1));
+			Block("Ceiling", new Vector3(3, 6, 0), new Vector3(4, 1, 1));
+			var hero = new GameObject("ChaserHero");
+			var chaser = Character("Chaser");
+			chaser.transform.parent = hero.transform;
+			chaser.transform.position = new Vector3(0, 1, 0);
+			body = Child(hero, "ChaserSwing");
+			body.transform.position = new Vector3(0, 1, 0);
+			body.AddComponent<Rigidbody>().isKinematic = true;
+			body.rigidbody.useGravity = false;
+			body.AddComponent<AudioSource>();
+			Aim(Child(body, "GunMesh").transform, new Vector3(1, 1, 0));
+			body.AddComponent<GrapplingHook>().grappleHook = Engine.Prefab(new GameObject("Hook", typeof(SpringJoint)));
+		});
+		Engine.Run(0.1f);
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		var rope = body.GetComponent<LineRenderer>();
+		var joint = GameObject.Find("Hook(Clone)").GetComponent<SpringJoint>();
+		var anchor = new Vector3(4.5f, 5.5f, 0);
+		Near(anchor, joint.transform.position);
+		Near(anchor, rope.GetPosition(1));
+		Assert.Same(body.rigidbody, joint.connectedBody);
+		Assert.False(body.rigidbody.isKinematic);
+		Assert.Equal(Vector3.Distance(body.transform.position, anchor), joint.maxDistance, 3);
+		float length = joint.maxDistance;
+		Input.SetAxis("Vertical", 1);
+		Engine.Run(10f / 60f);
+		Input.SetAxis("Vertical", -1);
+		Engine.Run(4f / 60f);
+		Assert.Equal(length - 0.3f, joint.maxDistance, 3);
+		Input.SetAxis("Vertical", 0);
+		Input.SetMouseButton(1, false);
+		Engine.Step(1f / 60f);
+		Assert.True(joint == null);
+		Assert.False(body.active || rope.enabled);
+		Assert.True(body.rigidbody.isKinematic);
+
+		body.active = true;
+		Aim(body.transform.Find("GunMesh"), Vector3.left);
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		Assert.True(rope.enabled);
+		Near(new Vector3(-15, 1, 0), rope.GetPosition(1));
+		Engine.Run(0.15f);
+		Assert.False(body.active || rope.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// grapple: the aimer follows the mouse; the right button moves the scene's hook to the hit and
+	// sets its joint (this body, springStrength, the current distance); vertical input reels;
+	// releasing stows the hook on the player with a slack joint. A miss shows the rope for 0.1 s.
+	[Fact]
+	public void GrappleAimsAtTheMouseAndSetsTheJoint() {
+		GameObject player = null, hook = null;
+		Engine.Build(() => {
+			MainCamera();
+			Block("Ceiling", new Vector3(3, 6, 0), new Vector3(4, 1, 1));
+			hook = new GameObject("Hook", typeof(SpringJoint));
+			hook.layer = 8;
+			player = new GameObject("Player", typeof(Rigidbody));
+			player.transform.position = new Vector3(0, 1, 0);
+			player.rigidbody.isKinematic = true;
+			player.rigidbody.useGravity = false;
+			var g = player.AddComponent<grapple>();
+			g.grappleHook = hook;
+			g.aimer = Child(player, "Aimer");
+			g.springStrength = 5;
+		});
+		var joint = hook.GetComponent<SpringJoint>();
+		var anchor = new Vector3(4.5f, 5.5f, 0);
+		Input.mousePosition = Mouse(player.transform.position, new Vector3(2, 3, 0));
+		Engine.Run(0.1f);
+		Assert.Same(player.rigidbody, joint.connectedBody);
+		Near(player.transform.position, hook.transform.position);
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		var rope = player.GetComponent<LineRenderer>();
+		Near(anchor, hook.transform.position);
+		Near(anchor, rope.GetPosition(1));
+		Assert.Equal(5f, joint.spring);
+		Assert.False(player.rigidbody.isKinematic);
+		float length = Vector3.Distance(player.transform.position, anchor);
+		Assert.Equal(length, joint.maxDistance, 3);
+		Input.SetAxis("Vertical", 1);
+		Engine.Run(10f / 60f);
+		Input.SetAxis("Vertical", -1);
+		Engine.Run(4f / 60f);
+		Assert.Equal(length - 0.3f, joint.maxDistance, 3);
+		Input.SetAxis("Vertical", 0);
+		Input.SetMouseButton(1, false);
+		Engine.Run(0.1f);
+		Assert.False(rope.enabled);
+		Assert.Equal(0f, joint.spring);
+		Near(player.transform.position, hook.transform.position);
+
+		Input.mousePosition = Mouse(player.transform.position, new Vector3(-3, 1, 0));
+		Engine.Step(1f / 60f);
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		Assert.True(rope.enabled);
+		Near(player.transform.position + Vector3.left * 15, rope.GetPosition(1));
+		Engine.Run(0.15f);
+		Assert.False(rope.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Ninjarope: the right button ropes the body to where the ray toward the mouse meets a wall; each
+	// frame the rope pulls its velocity toward the point on the rope's circle it heads for, which
+	// settles a grounded body under the anchor; releasing lets go, and the run is capped at runSpeed
+	// (0.3) a frame.
+	[Fact]
+	public void NinjaropeSwingsTheBodyUnderTheAnchorUntilReleased() {
+		GameObject player = null;
+		Engine.Build(() => {
+			MainCamera();
+			Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 1));
+			Block("Ceiling", new Vector3(3, 6, 0), new Vector3(4, 1, 1));
+			player = new GameObject("Ninja", typeof(CharacterController));
+			player.layer = 8;
+			player.transform.position = new Vector3(0, 1, 0);
+			player.AddComponent<Ninjarope>();
+		});
+		Engine.Run(0.5f);
+		Input.mousePosition = Mouse(player.transform.position, new Vector3(2, 3, 0));
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		var rope = player.GetComponent<LineRenderer>();
+		Assert.True(rope.enabled);
+		Near(new Vector3(4.5f, 5.5f, 0), rope.GetPosition(1));
+		Engine.Run(1.5f);
+		Assert.InRange(player.transform.position.x, 4.3f, 4.7f);
+		Near(player.transform.position, rope.GetPosition(0));
+		Input.SetMouseButton(1, false);
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(1f);
+		Assert.False(rope.enabled);
+		float x = player.transform.position.x;
+		Engine.Step(1f / 60f);
+		Assert.Equal(0.3f, player.transform.position.x - x, 3);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// AngularSpin puts its object on the circle of `distance` around center: Horizontal -1..1 maps to
+	// 180..360 degrees (0 straight below, 1 to the right); z is kept; prevPos is the place before.
+	[Fact]
+	public void AngularSpinPlacesTheObjectOnItsCircleFromHorizontal() {
+		GameObject go = null;
+		Engine.Build(() => {
+			var center = new GameObject("Center");
+			center.transform.position = new Vector3(2, 5, 0);
+			go = new GameObject("Spinner", typeof(Rigidbody));
+			go.rigidbody.isKinematic = true;
+			go.transform.position = new Vector3(0, 0, 3);
+			go.AddComponent<AngularSpin>().center = center.transform;
+		});
+		var spin = go.GetComponent<AngularSpin>();
+		Engine.Step(1f / 60f);
+		Near(new Vector3(2, 0, 3), go.transform.position);
+		Input.SetAxis("Horizontal", 1);
+		Engine.Step(1f / 60f);
+		Near(new Vector3(7, 5, 3), go.transform.position);
+		Near(new Vector3(2, 0, 3), spin.prevPos);
+		Input.SetAxis("Horizontal", -0.5f);
+		Engine.Step(1f / 60f);
+		Near(new Vector3(2 - 5 * Mathf.Sqrt(0.5f), 5 - 5 * Mathf.Sqrt(0.5f), 3), go.transform.position);
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -25,8 +25,8 @@ namespace UnityEngine {
 	public class Object {
 		internal bool destroyed;
 		internal string objectName = "";
-		static int nextId;
-		readonly int id = ++nextId;
+		internal static int nextId;
+		internal int id = ++nextId;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 		public int GetInstanceID() { return id; }
@@ -660,6 +660,7 @@ namespace UnityEngine {
 			foreach (var c in src.components) {
 				if (c.destroyed) continue;
 				var copy = (Component)MemberwiseCopy(c);
+				copy.id = ++Object.nextId;
 				copy.go = go;
 				if (copy is MonoBehaviour b) { b.awoken = false; b.started = false; }
 				copy.OnCloned();
@@ -693,6 +694,8 @@ namespace UnityEngine {
 						for (int i = 0; i < na.Length; i++) if (na.GetValue(i) is Object eo && map.TryGetValue(eo, out Object eto)) na.SetValue(eto, i);
 						f.SetValue(c, na);
 					}
+					else if (v != null && !(v is Object) && v.GetType().IsClass && v.GetType().IsSerializable && v.GetType().Assembly != typeof(object).Assembly)
+						f.SetValue(c, MemberwiseCopy(v)); // serialized plain classes are copied by value
 				}
 			}
 		}

@@ -19,8 +19,16 @@ namespace UnityEngine {
 	}
 	public class AnimationClip : Object {
 		public float length;
+		internal List<AnimationEvent> events = new List<AnimationEvent>();
 		public AnimationClip() { }
 		public AnimationClip(string name) { objectName = name; }
+		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+	}
+	// An event a clip calls on its object (clip time is not simulated: it fires when the clip starts).
+	public class AnimationEvent {
+		public string functionName;
+		public int intParameter;
+		public float time;
 	}
 
 	public class Material : Object {
@@ -245,7 +253,9 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour {
 		List<AnimationState> states = new List<AnimationState>();
+		Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		public AnimationClip clip;
+		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
 		public WrapMode wrapMode;
 		// The clip last played or crossfaded, so the host can see what plays.
 		public string Playing;
@@ -269,6 +279,8 @@ namespace UnityEngine {
 			s.enabled = true;
 			s.weight = 1f;
 			Playing = animation;
+			AnimationClip c;
+			if (clips.TryGetValue(animation, out c)) foreach (var e in c.events) gameObject.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
 			return true;
 		}
 		public void CrossFade(string animation) { Play(animation); }
