@@ -56,7 +56,7 @@ public class DemoTests : World {
 	}
 
 	[Fact]
-	public void TurretAIDemo() {
+	public void TurretAI() {
 		TurretAI ai = null; TurretWatcher watcher = null; GameObject target = null;
 		Engine.Build(() => {
 			target = Box("Player", new Vector3(10, 0, 0), new Vector3(2, 2, 2));

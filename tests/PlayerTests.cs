@@ -30,7 +30,7 @@ public class PlayerTests : World {
 	}
 
 	[Fact]
-	public void PlayerMoves() {
+	public void Movement() {
 		var p = Level(2, "Saboteur");
 		var probe = p.AddComponent<PlayerProbe>();
 		var move = p.GetComponent<MovementController>().movement;
@@ -86,7 +86,7 @@ public class PlayerTests : World {
 	}
 
 	[Fact]
-	public void PlayerAims() {
+	public void Aiming() {
 		var p = Level(2, "Saboteur");
 		var aim = p.GetComponent<GunAimController>();
 		Input.SetAxis("Horizontal", 1);
@@ -119,7 +119,7 @@ public class PlayerTests : World {
 	}
 
 	[Fact]
-	public void PlayerShoots() {
+	public void Shooting() {
 		var p = Level(2, "Saboteur");
 		var weapons = p.GetComponent<WeaponController>();
 		var wall = GameObject.Find("Wall");
@@ -215,7 +215,7 @@ public class PlayerTests : World {
 	}
 
 	[Fact]
-	public void PlayerTakesDamageAndDies() {
+	public void DamageAndDeath() {
 		var p = Level(2, "Saboteur");
 		var status = p.GetComponent<StatusController>();
 		Frames(2);
