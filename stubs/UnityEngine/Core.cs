@@ -694,7 +694,7 @@ namespace UnityEngine {
 						for (int i = 0; i < na.Length; i++) if (na.GetValue(i) is Object eo && map.TryGetValue(eo, out Object eto)) na.SetValue(eto, i);
 						f.SetValue(c, na);
 					}
-					else if (v != null && !(v is Object) && v.GetType().IsClass && v.GetType().IsSerializable && v.GetType().Assembly != typeof(object).Assembly)
+					else if (v != null && !(v is Object) && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && v.GetType().Assembly != typeof(object).Assembly)
 						f.SetValue(c, MemberwiseCopy(v)); // serialized plain classes are copied by value
 				}
 			}
