@@ -42,27 +42,11 @@ namespace UnityScript.Lang {
 		public static int get_length(this System.Array a) {
 			return a.Length;
 		}
-
-		public static int get_length(this string s) {
-			return s.Length;
-		}
 	}
 
 	public static class UnityBuiltins {
 		public static int parseInt(string value) {
 			return int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-		}
-
-		public static int parseInt(float value) {
-			return (int)value;
-		}
-
-		public static int parseInt(double value) {
-			return (int)value;
-		}
-
-		public static int parseInt(int value) {
-			return value;
 		}
 	}
 

@@ -2,10 +2,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum Visibility { Dynamic, Static, Always, None }
-public enum Brightness { Fog, None }
+public enum Visibility { Always }
+public enum Brightness { None }
 public enum LineType { Continuous, Discrete }
-public enum Joins { Fill, Weld, None }
+public enum Joins { Weld, None }
 
 public class VectorLine {
 	public string name;
@@ -26,10 +26,6 @@ public class VectorLine {
 
 	public VectorLine(string name, Vector2[] points, Material material, float width, float capLength = 0f, int depth = 0, LineType lineType = LineType.Discrete, Joins joins = Joins.None)
 		: this(name, points, null, Color.white, material, width, capLength, depth, lineType, joins) { }
-	public VectorLine(string name, Vector2[] points, Color color, Material material, float width, float capLength = 0f, int depth = 0, LineType lineType = LineType.Discrete, Joins joins = Joins.None)
-		: this(name, points, null, color, material, width, capLength, depth, lineType, joins) { }
-	public VectorLine(string name, Vector3[] points, Material material, float width, float capLength = 0f, int depth = 0, LineType lineType = LineType.Discrete, Joins joins = Joins.None)
-		: this(name, null, points, Color.white, material, width, capLength, depth, lineType, joins) { }
 	public VectorLine(string name, Vector3[] points, Color color, Material material, float width, float capLength = 0f, int depth = 0, LineType lineType = LineType.Discrete, Joins joins = Joins.None)
 		: this(name, null, points, color, material, width, capLength, depth, lineType, joins) { }
 	VectorLine(string name, Vector2[] p2, Vector3[] p3, Color color, Material material, float width, float capLength, int depth, LineType lineType, Joins joins) {
@@ -50,7 +46,6 @@ public static class Vector {
 	public static Camera camera;
 	public static bool camera3D;
 
-	public static Camera SetCamera(Camera cam = null) { camera = cam ? cam : Camera.main; camera3D = false; return camera; }
 	public static Camera SetCamera3D(Camera cam = null) { camera = cam ? cam : Camera.main; camera3D = true; return camera; }
 
 	public static void DrawLine(VectorLine line, Transform t = null) {
@@ -75,7 +70,6 @@ public static class Vector {
 		line.destroyed = true; line.drawnSegments = 0;
 		lines.Remove(line);
 	}
-	public static void DestroyLine(ref VectorLine line) { DestroyLine(line); line = null; }
 
 	public static void ZeroPointsInLine(VectorLine line) {
 		if (line.points2 != null) System.Array.Clear(line.points2, 0, line.points2.Length);
@@ -116,9 +110,6 @@ public static class Vector {
 		MakeCurveInLine(line, new Vector3(anchor1.x, anchor1.y, 0f), new Vector3(control1.x, control1.y, 0f), new Vector3(anchor2.x, anchor2.y, 0f), new Vector3(control2.x, control2.y, 0f), segments, index);
 	}
 	public static void MakeCurveInLine(VectorLine line, Vector2[] curvePoints, int segments, int index = 0) {
-		MakeCurveInLine(line, curvePoints[0], curvePoints[1], curvePoints[2], curvePoints[3], segments, index);
-	}
-	public static void MakeCurveInLine(VectorLine line, Vector3[] curvePoints, int segments, int index = 0) {
 		MakeCurveInLine(line, curvePoints[0], curvePoints[1], curvePoints[2], curvePoints[3], segments, index);
 	}
 }

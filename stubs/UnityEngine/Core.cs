@@ -17,10 +17,6 @@ namespace UnityEngine {
 	}
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
 
 	public class Object {
 		internal bool destroyed;
@@ -49,11 +45,6 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, Time.time + t); }
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) {
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-		}
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static Object[] FindObjectsOfType(Type type) {
 			var list = new List<Object>();
@@ -68,17 +59,15 @@ namespace UnityEngine {
 
 	public class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
-		internal bool prefab, keepOnLoad;
+		internal bool prefab;
 		internal bool activeSelf = true;
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) { objectName = name; AddComponent(typeof(Transform)); Engine.Register(this); }
 		public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 		internal GameObject(bool bare) { }
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)components[0]; } }
 		public bool active {
 			get { return activeSelf; }
@@ -88,7 +77,6 @@ namespace UnityEngine {
 			active = state;
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.SetActiveRecursively(state);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -101,7 +89,6 @@ namespace UnityEngine {
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
 		public Component GetComponent(Type type) {
 			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
@@ -125,7 +112,6 @@ namespace UnityEngine {
 			list.AddRange(go.GetComponents(type));
 			foreach (var child in go.transform.children) Collect(child.gameObject, type, list, all);
 		}
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type).FirstOrDefault(); }
 
@@ -140,8 +126,6 @@ namespace UnityEngine {
 			for (var t = transform; t != null; t = t.parent) chain.Add(t.gameObject);
 			Engine.SendTo(chain, methodName, value, value != null, options);
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
 			var all = new List<GameObject>();
 			Engine.Descend(this, all);
@@ -161,7 +145,6 @@ namespace UnityEngine {
 			return Engine.SceneObjects().FirstOrDefault(g => g.active && g.name == name);
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.SceneObjects().Where(g => g.active && g.tag == tag).ToArray(); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 
 		public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
 		public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
@@ -170,10 +153,7 @@ namespace UnityEngine {
 		public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
 		public NetworkView networkView { get { return (NetworkView)GetComponent(typeof(NetworkView)); } }
 		public GUIText guiText { get { return (GUIText)GetComponent(typeof(GUIText)); } }
-		public GUITexture guiTexture { get { return (GUITexture)GetComponent(typeof(GUITexture)); } }
 		public Camera camera { get { return (Camera)GetComponent(typeof(Camera)); } }
-		public Light light { get { return (Light)GetComponent(typeof(Light)); } }
-		public ParticleEmitter particleEmitter { get { return (ParticleEmitter)GetComponent(typeof(ParticleEmitter)); } }
 	}
 
 	public class Component : Object {
@@ -186,16 +166,12 @@ namespace UnityEngine {
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
 		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
 		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
@@ -205,9 +181,6 @@ namespace UnityEngine {
 		public void SendMessageUpwards(string methodName) { go.SendMessageUpwards(methodName); }
 		public void SendMessageUpwards(string methodName, object value) { go.SendMessageUpwards(methodName, value); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
 
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Collider collider { get { return go.collider; } }
@@ -216,10 +189,6 @@ namespace UnityEngine {
 		public Animation animation { get { return go.animation; } }
 		public NetworkView networkView { get { return go.networkView; } }
 		public GUIText guiText { get { return go.guiText; } }
-		public GUITexture guiTexture { get { return go.guiTexture; } }
-		public Camera camera { get { return go.camera; } }
-		public Light light { get { return go.light; } }
-		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 	}
 
 	public class Behaviour : Component {
@@ -229,14 +198,9 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName)); }
-		public void StopAllCoroutines() { Engine.StopRoutines(this); }
-		public void Invoke(string methodName, float time) { Engine.StartRoutine(this, Engine.Delayed(this, methodName, time, -1)); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.StartRoutine(this, Engine.Delayed(this, methodName, time, repeatRate)); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -252,8 +216,6 @@ namespace UnityEngine {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public class WaitForFixedUpdate : YieldInstruction { }
-	public class WaitForEndOfFrame : YieldInstruction { }
 
 	public class Transform : Component, IEnumerable {
 		internal Transform parentT;
@@ -277,7 +239,6 @@ namespace UnityEngine {
 		}
 		public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -293,8 +254,6 @@ namespace UnityEngine {
 			}
 		}
 		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		public void DetachChildren() { foreach (var c in children.ToArray()) c.parent = null; }
 		public Transform Find(string name) {
@@ -305,7 +264,6 @@ namespace UnityEngine {
 			}
 			return t;
 		}
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
@@ -313,15 +271,10 @@ namespace UnityEngine {
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.Self ? rotation * translation : translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Transform relativeTo) { position += relativeTo ? relativeTo.TransformDirection(translation) : translation; }
 
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo) {
@@ -329,20 +282,7 @@ namespace UnityEngine {
 			if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
 		}
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 d = worldPosition - position;
 			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
@@ -350,7 +290,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float time, deltaTime, fixedDeltaTime = 0.02f, timeScale = 1f;
+		public static float time, deltaTime, fixedDeltaTime = 0.02f;
 		public static int frameCount;
 		public static float realtimeSinceStartup { get { return (float)Engine.clock.Elapsed.TotalSeconds; } }
 	}
@@ -359,17 +299,12 @@ namespace UnityEngine {
 		public static void Log(object message) { Engine.Write("", message); }
 		public static void LogWarning(object message) { Engine.Write("Warning: ", message); }
 		public static void LogError(object message) { Engine.Write("Error: ", message); Engine.Errors.Add("" + message); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class Application {
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static bool isEditor { get { return false; } }
 		public static void LoadLevel(int index) { Engine.pendingLevel = index; }
-		public static void Quit() { Engine.quit = true; }
 	}
 
 	// The host's side of the engine: scenes, prefabs and the frame loop. Used by the example and the tests.
@@ -383,7 +318,6 @@ namespace UnityEngine {
 		static float fixedAccumulator;
 		internal static int loadedLevel = -1;
 		internal static int? pendingLevel;
-		internal static bool quit;
 		public static readonly List<string> Errors = new List<string>();
 		public static readonly List<string> Log = new List<string>();
 		public static bool Echo = true;
@@ -395,12 +329,11 @@ namespace UnityEngine {
 		}
 
 		public static void RegisterScene(int index, Action builder) { builders[index] = builder; }
-		public static bool HasScene(int index) { return builders.ContainsKey(index); }
 		public static IEnumerable<GameObject> SceneObjects() { return scene.Where(g => !g.destroyed && !g.prefab).ToList(); }
 
 		// Clears the scene and state, then builds the registered scene with that build index.
 		public static void LoadScene(int index) {
-			Clear(false);
+			Clear();
 			loadedLevel = index;
 			Action builder;
 			if (builders.TryGetValue(index, out builder)) Build(builder);
@@ -420,14 +353,14 @@ namespace UnityEngine {
 		}
 		// Resets the whole world: scene, time, logs and routines. Tests call it first.
 		public static void Reset() {
-			Clear(true);
+			Clear();
 			Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0; fixedAccumulator = 0;
-			loadedLevel = -1; pendingLevel = null; quit = false;
+			loadedLevel = -1; pendingLevel = null;
 			Errors.Clear(); Log.Clear();
 			Input.Reset(); Physics.Reset(); Network.Reset();
 		}
-		static void Clear(bool all) {
-			foreach (var go in scene.ToArray()) if (all || !go.keepOnLoad) DestroyNow(go);
+		static void Clear() {
+			foreach (var go in scene.ToArray()) DestroyNow(go);
 			scene.RemoveAll(g => g.destroyed);
 			routines.RemoveAll(r => r.owner.destroyed);
 			destroys.Clear();
@@ -507,15 +440,6 @@ namespace UnityEngine {
 			foreach (var c in go.transform.children.ToArray()) Descend(c.gameObject, list);
 		}
 
-		public static Type FindType(string name) {
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies()) {
-				Type t;
-				try { t = asm.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x)); } catch { continue; }
-				if (t != null) return t;
-			}
-			return null;
-		}
-
 		// Reflection calls on scripts (any access), with exceptions logged like the engine's console.
 		static MethodInfo Method(Type type, string name, int argc) {
 			for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
@@ -528,7 +452,6 @@ namespace UnityEngine {
 			var m = Method(b.GetType(), name, 0);
 			return m == null ? null : Invoke(b, m, new object[0]);
 		}
-		internal static object Call(MonoBehaviour b, string name) { return Guard(b, name); }
 		internal static object Invoke(Component target, MethodInfo m, object[] args) {
 			try { return m.Invoke(target, args); }
 			catch (TargetInvocationException e) { Exception(e.InnerException); }
@@ -577,17 +500,6 @@ namespace UnityEngine {
 			Advance(co);
 			if (!co.done) routines.Add(co);
 			return co;
-		}
-		internal static void StopRoutines(MonoBehaviour owner) {
-			foreach (var r in routines) if (r.owner == owner) r.done = true;
-		}
-		internal static IEnumerator Delayed(MonoBehaviour b, string name, float time, float repeat) {
-			yield return new WaitForSeconds(time);
-			do {
-				Guard(b, name);
-				if (repeat < 0) yield break;
-				yield return new WaitForSeconds(repeat);
-			} while (true);
 		}
 		static void RunRoutines() {
 			foreach (var co in routines.ToArray()) {

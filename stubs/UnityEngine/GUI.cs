@@ -15,7 +15,6 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		public static Camera main {

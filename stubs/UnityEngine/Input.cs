@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
@@ -12,7 +12,7 @@ namespace UnityEngine {
 		RightShift = 303, LeftShift, RightControl, LeftControl
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 
 	public struct Touch {
 		public int fingerId;
@@ -78,10 +78,8 @@ namespace UnityEngine {
 		public static bool GetButtonUp(string buttonName) { return buttons.Up(buttonName); }
 		public static bool GetKey(KeyCode key) { return keys.Get(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Down(key); }
-		public static bool GetKeyUp(KeyCode key) { return keys.Up(key); }
 		public static bool GetKey(string name) { return keys.Get(Key(name)); }
 		public static bool GetKeyDown(string name) { return keys.Down(Key(name)); }
-		public static bool GetKeyUp(string name) { return keys.Up(Key(name)); }
 		public static bool GetMouseButton(int button) { return mouse.Get(button); }
 		public static bool GetMouseButtonDown(int button) { return mouse.Down(button); }
 		public static bool GetMouseButtonUp(int button) { return mouse.Up(button); }
@@ -93,7 +91,6 @@ namespace UnityEngine {
 		// Host side.
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 		public static void SetButton(string buttonName, bool pressed) { buttons.Set(buttonName, pressed); }
-		public static void SetKey(KeyCode key, bool pressed) { keys.Set(key, pressed); }
 		public static void SetKey(string name, bool pressed) { keys.Set(Key(name), pressed); }
 		public static void SetMouseButton(int button, bool pressed) { mouse.Set(button, pressed); }
 		public static void SetTouches(params Touch[] current) { touches = current ?? new Touch[0]; }

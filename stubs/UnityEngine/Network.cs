@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine {
 
-	public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2, Connecting = 3 }
+	public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2 }
 	public enum RPCMode { Server = 0, Others = 1, All = 2, OthersBuffered = 5, AllBuffered = 6 }
 	public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
 	public enum NetworkConnectionError { NoError = 0 }
@@ -41,25 +41,18 @@ namespace UnityEngine {
 	}
 
 	public struct NetworkMessageInfo {
-		readonly NetworkPlayer from;
 		readonly double stamp;
-		readonly NetworkView view;
-		internal NetworkMessageInfo(NetworkPlayer sender, double timestamp, NetworkView view) { from = sender; stamp = timestamp; this.view = view; }
-		public NetworkPlayer sender { get { return from; } }
+		internal NetworkMessageInfo(NetworkPlayer sender, double timestamp, NetworkView view) { stamp = timestamp; }
 		public double timestamp { get { return stamp; } }
-		public NetworkView networkView { get { return view; } }
 	}
 
 	public class BitStream {
 		internal readonly List<object> values = new List<object>();
 		readonly Queue<object> input;
 		internal BitStream(Queue<object> input) { this.input = input; }
-		public bool isWriting { get { return input == null; } }
 		public bool isReading { get { return input != null; } }
 		void Serial<T>(ref T value) { if (input == null) values.Add(value); else value = (T)input.Dequeue(); }
 		public void Serialize(ref int value) { Serial(ref value); }
-		public void Serialize(ref float value) { Serial(ref value); }
-		public void Serialize(ref bool value) { Serial(ref value); }
 		public void Serialize(ref Vector3 value) { Serial(ref value); }
 		public void Serialize(ref Quaternion value) { Serial(ref value); }
 	}
@@ -94,13 +87,6 @@ namespace UnityEngine {
 			bool serverHere = mode == RPCMode.Server && Network.isServer;
 			if (!serverHere) Network.Post(Record(name, args, mode), mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered);
 			if (serverHere || mode == RPCMode.All || mode == RPCMode.AllBuffered) Network.Call(this, name, Network.player, args);
-		}
-		public void RPC(string name, NetworkPlayer target, params object[] args) {
-			if (!Network.Connected) { Debug.LogWarning("Can't send RPC function since no connection was started."); return; }
-			if (target == Network.player) { Network.Call(this, name, target, args); return; }
-			var r = Record(name, args, RPCMode.Others);
-			r.Target = target;
-			Network.Post(r, false);
 		}
 		NetworkRecord Record(string name, object[] args, RPCMode mode) {
 			return new NetworkRecord { ViewID = id, Method = name, Mode = mode, Args = (object[])args.Clone(), Sender = Network.player, Group = group };
@@ -164,7 +150,6 @@ namespace UnityEngine {
 			if (Connected) Post(new NetworkRecord { ViewID = v != null ? v.viewID : NetworkViewID.unassigned, Method = "Destroy", Mode = RPCMode.Others, Args = new object[0], Sender = me }, false);
 			Object.Destroy(go);
 		}
-		public static void Destroy(NetworkViewID viewID) { var v = FindView(viewID); if (v != null) Destroy(v.gameObject); }
 		public static void DestroyPlayerObjects(NetworkPlayer playerID) {
 			foreach (var go in Engine.SceneObjects())
 				if (go.GetComponents<NetworkView>().Any(v => !v.viewID.scene && v.viewID != NetworkViewID.unassigned && v.owner == playerID)) Destroy(go);
@@ -186,11 +171,6 @@ namespace UnityEngine {
 		}
 		public static void PlayerDisconnected(NetworkPlayer p) { Broadcast("OnPlayerDisconnected", p, true); }
 		public static void ServerLost() { if (Connected) Drop(NetworkDisconnection.LostConnection); }
-		// State from the view's owner: the observed script reads these values from its BitStream.
-		public static void ReceiveState(NetworkViewID view, params object[] values) {
-			var v = FindView(view);
-			if (v != null && v.observed != null) Serialize(v, new BitStream(new Queue<object>(values)));
-		}
 		public static NetworkView FindView(NetworkViewID viewID) {
 			foreach (var go in Engine.SceneObjects())
 				foreach (var v in go.GetComponents<NetworkView>()) if (v.viewID == viewID) return v;

@@ -13,7 +13,6 @@ namespace UnityEngine {
 	public class Collider : Component {
 		internal bool isEnabled = true;
 		public bool isTrigger;
-		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 
 		internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
 		internal virtual Vector3 LocalSize { get { return Vector3.one; } }
@@ -81,9 +80,7 @@ namespace UnityEngine {
 		public float slopeLimit = 45f;
 		public float stepOffset = 0.3f;
 		bool grounded;
-		Vector3 lastVelocity;
 		public bool isGrounded { get { return grounded; } }
-		public Vector3 velocity { get { return lastVelocity; } }
 		internal override Vector3 LocalCenter { get { return center; } }
 		internal override Vector3 LocalSize { get { return new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius); } }
 
@@ -105,7 +102,6 @@ namespace UnityEngine {
 			Vector3 moved = b.center - bounds.center;
 			transform.position = start + moved;
 			grounded = (flags & CollisionFlags.Below) != 0;
-			lastVelocity = Time.deltaTime > 0f ? moved / Time.deltaTime : Vector3.zero;
 			return flags;
 		}
 	}
@@ -136,14 +132,12 @@ namespace UnityEngine {
 			}
 		}
 		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 	}
 
 	public class SpringJoint : Component {
 		public Rigidbody connectedBody;
 		public float spring = 10f;
 		public float damper = 0.2f;
-		public float minDistance;
 		public float maxDistance;
 	}
 
@@ -158,8 +152,6 @@ namespace UnityEngine {
 		public Collider collider;
 		public ContactPoint[] contacts;
 		public Transform transform { get { return collider.transform; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit {
@@ -167,7 +159,6 @@ namespace UnityEngine {
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public Transform transform {
 			get {
 				if (collider == null) return null;

@@ -8,19 +8,14 @@ namespace UnityEngine {
 		public int width, height;
 	}
 	public class Texture2D : Texture {
-		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(string name) { objectName = name; }
 	}
 	public class AudioClip : Object {
-		public float length;
-		public AudioClip() { }
 		public AudioClip(string name) { objectName = name; }
 	}
 	public class AnimationClip : Object {
-		public float length;
 		internal List<AnimationEvent> events = new List<AnimationEvent>();
-		public AnimationClip() { }
 		public AnimationClip(string name) { objectName = name; }
 		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
 	}
@@ -50,8 +45,6 @@ namespace UnityEngine {
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
@@ -80,21 +73,16 @@ namespace UnityEngine {
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class TrailRenderer : Renderer {
-		public float time = 5f, startWidth = 1f, endWidth = 1f;
-	}
+	public class TrailRenderer : Renderer { }
 
 	public class LineRenderer : Renderer {
 		Vector3[] positions = new Vector3[2];
-		public bool useWorldSpace = true;
 		public float startWidth = 1f, endWidth = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
 		internal override void OnCloned() { base.OnCloned(); positions = (Vector3[])positions.Clone(); }
 
-		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public Vector3 GetPosition(int index) { return positions[index]; }
-		public int positionCount { get { return positions.Length; } }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
@@ -110,7 +98,6 @@ namespace UnityEngine {
 			get { return subMeshes.SelectMany(s => s).ToArray(); }
 			set { subMeshes = new List<int[]> { value }; }
 		}
-		public int subMeshCount { get { return subMeshes.Count; } }
 		public int[] GetTriangles(int submesh) { return subMeshes[submesh]; }
 
 		internal Mesh Copy() {
@@ -127,18 +114,7 @@ namespace UnityEngine {
 			foreach (var v in vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void RecalculateNormals() {
-			var n = new Vector3[vertices.Length];
-			var tris = triangles;
-			for (int i = 0; i + 2 < tris.Length; i += 3) {
-				Vector3 a = vertices[tris[i]], face = Vector3.Cross(vertices[tris[i + 1]] - a, vertices[tris[i + 2]] - a);
-				n[tris[i]] += face; n[tris[i + 1]] += face; n[tris[i + 2]] += face;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			normals = n;
-		}
 
-		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
 		// Concatenates the instances' vertices (placed by each transform) and offsets their triangles.
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) {
@@ -190,58 +166,43 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Light : Behaviour {
-		public float intensity = 1f, range = 10f;
-		public Color color = Color.white;
-	}
+	public class Light : Behaviour { }
 
 	public class ParticleEmitter : Component {
 		public bool emit = true;
-		public Vector3 localVelocity, worldVelocity;
+		public Vector3 localVelocity;
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Logarithmic, Linear }
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, minDistance = 1f, maxDistance = 500f;
-		public bool loop, playOnAwake = true;
+		public float minDistance = 1f, maxDistance = 500f;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		// What this source played, in order (Play's clip and every PlayOneShot clip).
 		public List<AudioClip> Played = new List<AudioClip>();
-		bool playing;
-		float startedAt;
 		internal override void OnCloned() { Played = new List<AudioClip>(Played); }
 
 		public void Play() {
 			if (clip == null) return;
 			Played.Add(clip);
-			playing = true;
-			startedAt = Time.time;
 		}
-		public void Stop() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Played.Add(clip); }
-		public bool isPlaying {
-			get { return playing && (loop || clip == null || clip.length <= 0f || Time.time - startedAt < clip.length / Mathf.Abs(pitch)); }
-		}
 	}
 	public class AudioListener : Behaviour { }
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public class AnimationState {
 		public string name;
 		public int layer;
-		public float weight, speed = 1f, time, length;
+		public float weight, time;
 		public bool enabled;
 		public AnimationBlendMode blendMode;
-		public WrapMode wrapMode;
 		// The transforms this state is limited to (AddMixingTransform), with their recursive flag.
 		public List<KeyValuePair<Transform, bool>> MixingTransforms = new List<KeyValuePair<Transform, bool>>();
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 		public void AddMixingTransform(Transform mix, bool recursive) { MixingTransforms.Add(new KeyValuePair<Transform, bool>(mix, recursive)); }
 		internal AnimationState Copy() {
@@ -256,7 +217,6 @@ namespace UnityEngine {
 		Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		public AnimationClip clip;
 		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
-		public WrapMode wrapMode;
 		// The clip last played or crossfaded, so the host can see what plays.
 		public string Playing;
 		internal override void OnCloned() { states = states.Select(s => s.Copy()).ToList(); }
@@ -265,11 +225,10 @@ namespace UnityEngine {
 		public AnimationState this[string name] {
 			get {
 				var s = states.FirstOrDefault(x => x.name == name);
-				if (s == null) { s = new AnimationState { name = name, wrapMode = wrapMode }; states.Add(s); }
+				if (s == null) { s = new AnimationState { name = name }; states.Add(s); }
 				return s;
 			}
 		}
-		public IEnumerable<AnimationState> States { get { return states; } }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
@@ -285,11 +244,8 @@ namespace UnityEngine {
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 		public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0f; }
 		public bool IsPlaying(string name) { return states.Any(s => s.name == name && s.enabled); }
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 	}
 
 	public static class Gizmos {
