@@ -117,7 +117,7 @@ public static class Scenes {
 	public static GameObject Player(string playerClass, bool online) {
 		var player = new GameObject(playerClass, typeof(AudioSource), typeof(AudioListener), typeof(Animation), typeof(NetworkView));
 		player.tag = "Player";
-		player.layer = 10;
+		player.layer = 13;	// its hit zones are on 10: bullets (8) pass the body and hit the zones
 		var controller = player.AddComponent<CharacterController>();
 		controller.height = 2;
 		controller.radius = 0.4f;
