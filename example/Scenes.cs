@@ -75,7 +75,7 @@ public static class Scenes {
 		var mesh = Child(bullet, "BulletMesh", Vector3.zero);
 		mesh.AddComponent<MeshRenderer>();
 		var controller = bullet.AddComponent<BulletController>();
-		controller.bulletSpeed = rocket ? 10 : 40;
+		controller.bulletSpeed = rocket ? 10 : 25;
 		controller.damage = damage;
 		controller.spark = Spark();
 		controller.explosion = Engine.Prefab(new GameObject("Explosion", typeof(ParticleEmitter)));
@@ -117,7 +117,7 @@ public static class Scenes {
 	public static GameObject Player(string playerClass, bool online) {
 		var player = new GameObject(playerClass, typeof(AudioSource), typeof(AudioListener), typeof(Animation), typeof(NetworkView));
 		player.tag = "Player";
-		player.layer = 13;	// its hit zones are on 10: bullets (8) pass the body and hit the zones
+		player.layer = 10;	// the body turrets look for; its hit zones are on the default layer
 		var controller = player.AddComponent<CharacterController>();
 		controller.height = 2;
 		controller.radius = 0.4f;
@@ -141,7 +141,6 @@ public static class Scenes {
 		foreach (var zone in new[] { LocalizedDamage.Head, LocalizedDamage.Torso, LocalizedDamage.Legs }) {
 			float y = zone == LocalizedDamage.Head ? 0.75f : zone == LocalizedDamage.Torso ? 0.15f : -0.6f;
 			var part = Child(player, zone.ToString(), new Vector3(0, y, 0));
-			part.layer = 10;
 			part.AddComponent<BoxCollider>().size = new Vector3(0.6f, zone == LocalizedDamage.Torso ? 0.7f : 0.5f, 0.6f);
 			var damage = part.AddComponent<DamageController>();
 			damage.colliderLocation = zone;
@@ -329,7 +328,7 @@ public static class Scenes {
 		turret.transform.position = position;
 		turret.layer = 11;
 		turret.AddComponent<BoxCollider>().size = new Vector3(1, 1, 1);
-		var holder = Child(turret, "TurretHolder", new Vector3(0, 0.5f, 0));
+		var holder = Child(turret, "TurretHolder", new Vector3(0, 0.8f, 0));
 		var gun = Child(holder, "TurretGun", Vector3.zero);
 		Child(gun, "Barrel", new Vector3(0, 0, 0.8f));
 		var controller = turret.AddComponent<TurretController>();

@@ -152,8 +152,8 @@ public class LevelTests : World {
 		var turret = turretGo.GetComponent<TurretController>();
 		player.transform.position = new Vector3(30, 1.01f, 0);
 		Engine.Step(1 / 60f);
-		// The nearest layer-10 collider to the turret (40, 0.5) is the player's legs (y 0.41).
-		Assert.Equal("Legs", turret.playerTarget.name);
+		// The player's body is the layer-10 collider in engageRange.
+		Assert.Equal("Saboteur", turret.playerTarget.name);
 		Engine.Run(1.9f);
 		Assert.True(turret.rotateSection.forward.x < -0.99f);
 		Assert.Empty(Named("TurretBullet(Clone)"));
@@ -167,6 +167,7 @@ public class LevelTests : World {
 		Assert.Equal(0, turret.clipCount);
 		Engine.Run(1);
 		Assert.True(turret.clipCount > 3);
+		Assert.InRange(player.GetComponent<StatusController>().healthPoints, 1, 99);	// the shots reach its hit zones
 
 		var hull = new GameObject("Hull");
 		hull.transform.parent = turretGo.transform;
