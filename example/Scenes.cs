@@ -257,9 +257,8 @@ public static class Scenes {
 		gameover.transform.position = new Vector3(0, 20, -50);
 		foreach (var n in new[] { "time", "ring", "score", "hiscore" }) Text(n, Vector3.zero, gameover);
 
-		var scoreText = new GameObject("Score", typeof(MeshRenderer));
-		scoreText.GetComponent<MeshRenderer>().sharedMaterial = new Material();
-		scoreText.AddComponent<TextMesh>().font = new Font { material = new Material() };
+		var scoreText = Text("Score", Vector3.zero).gameObject;
+		scoreText.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 		scoreText.AddComponent<ScoreScroll>();
 		Engine.Prefab(scoreText);
 
