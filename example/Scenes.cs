@@ -354,6 +354,7 @@ public static class Scenes {
 	// Scene 25: the hosted multiplayer level.
 	public static void MultiplayerScene() {
 		MainCamera(new Vector3(0, 3, -15)).AddComponent<CameraScrolling>();
+		Physics.IgnoreLayerCollision(8, 10);	// the project's layer settings: shots (8) pass a player's body (10), as BulletController's ray does, and reach its hit zones
 		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(60, 1, 4));
 		var control = new GameObject("LevelControl", typeof(NetworkView));
 		var level = control.AddComponent<LevelController>();

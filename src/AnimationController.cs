@@ -64,6 +64,7 @@ gunAimController = (GunAimController)GetComponent("GunAimController");
 public void Update(){
 //server does the animation updates
 if((networkSetup.isMine && statusController.online) || Network.isServer){
+	if(Network.isServer) UpdateAnimation(movementController.serverHorizontalInput, movementController.movement.isCrouching, movementController.movement.isDoubleJumping, movementController.movement.onSlope);
 	ChooseAnimation();
 	AnimateCharacter(currentAnimation);
 	if(statusController.online){

@@ -473,6 +473,7 @@ public class SpecialController : MonoBehaviour
     [RPC]
     public virtual IEnumerator HandleSpecial(bool enableSpecial)
     {
+        bool ownCamera = (Network.player == networkSetup.owner) || (!statusController.online);
         if (enableSpecial)
         {
             #region Activate
@@ -506,7 +507,7 @@ public class SpecialController : MonoBehaviour
                     weaponController.LaserOff();
                     SwapWeapon(1);
                     statusController.specialMode = true;
-                    Camera.main.SendMessage("RocketMode", true);
+                    if (ownCamera) Camera.main.SendMessage("RocketMode", true);
 
                     break;
 
@@ -521,7 +522,7 @@ public class SpecialController : MonoBehaviour
                         weaponController.LaserOff();
                         statusController.specialMode = true;
                         SwapWeapon(1);
-                        Camera.main.SendMessage("SniperMode", true);
+                        if (ownCamera) Camera.main.SendMessage("SniperMode", true);
                     }
                     break;
 
@@ -573,7 +574,7 @@ public class SpecialController : MonoBehaviour
                     weaponController.LaserOff();
                     SwapWeapon(2);
                     statusController.specialMode = false;
-                    Camera.main.SendMessage("RocketMode", false);
+                    if (ownCamera) Camera.main.SendMessage("RocketMode", false);
                     break;
 
                 #endregion
@@ -584,7 +585,7 @@ public class SpecialController : MonoBehaviour
                     weaponController.LaserOff();
                     SwapWeapon(2);
                     statusController.specialMode = false;
-                    Camera.main.SendMessage("SniperMode", false);
+                    if (ownCamera) Camera.main.SendMessage("SniperMode", false);
                     break;
 
                 #endregion

@@ -195,6 +195,7 @@ public class NetworkTests : World {
 		Engine.Run(0.5f);
 		Assert.True(remote.transform.position.x > x + 1);
 		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "UpdateAnimation" && r.Mode == RPCMode.Others && Equals(r.Args[0], 1f));
+		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "AnimateCharacter" && ((string)r.Args[0]).StartsWith("Run"));	// the server chooses from its movement
 		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "SendPos" && (Vector3)r.Args[0] == remote.transform.position);
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "AnimateCharacter");
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "AimGun");
@@ -210,25 +211,27 @@ public class NetworkTests : World {
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "SyncSound" && Equals(r.Args[0], "Gunshot1"));
 		Assert.Contains(Network.Outbox, r => r.Method == "SyncBullet");
 		Assert.Contains(Network.Outbox, r => r.Method == "SyncBulletDeath");
-		Network.ReceiveRPC(view, "SendFireInput", new NetworkPlayer(1), true, false, Vector3.right);
+		Network.ReceiveRPC(view, "SendFireInput", new NetworkPlayer(1), true, false, Vector3.left);
 		Engine.Step(Frame);
-		Network.ReceiveRPC(view, "SendFireInput", new NetworkPlayer(1), false, false, Vector3.right);
-		Engine.Run(0.1f);
-		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "InstantiateNetworkBullet" && (Vector3)r.Args[2] == Vector3.right);
-
+		Network.ReceiveRPC(view, "SendFireInput", new NetworkPlayer(1), false, false, Vector3.left);
+		Engine.Run(0.4f);
+		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "InstantiateNetworkBullet" && (Vector3)r.Args[2] == Vector3.left);
+		var status = host.GetComponent<StatusController>();
+		Assert.True(status.healthPoints < 100);	// the remote's shot passes the host's body and reaches its hit zones
+		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "UpdateStatus" && Equals(r.Args[0], status.healthPoints));
+		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "SyncSound" && Equals(r.Args[0], "Hit"));
 		Network.Outbox.Clear();
-		var status = remote.GetComponent<StatusController>();
-		int hp = status.healthPoints;
-		remote.transform.Find("Torso").SendMessage("OnHit", new HitInfo(30, remote.transform.position, Vector3.left));
-		Assert.Equal(hp - 30, status.healthPoints);
-		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "UpdateStatus" && Equals(r.Args[0], hp - 30));
-		Assert.Contains(Network.Outbox, r => r.ViewID == view && r.Method == "SyncSound" && Equals(r.Args[0], "Hit"));
 		var turret = Scenes.Turret(new Vector3(40, 0.5f, 0));
 		turret.AddComponent<NetworkView>();
 		turret.GetComponent<TurretController>().online = true;
 		turret.SendMessage("OnHit", new HitInfo(10, turret.transform.position, Vector3.left));
 		Assert.Contains(Network.Outbox, r => r.ViewID == turret.networkView.viewID && r.Method == "UpdateStatus" && Equals(r.Args[0], 40));
 
+		var camZ = Camera.main.transform.position.z;
+		Network.ReceiveRPC(view, "HandleSpecial", new NetworkPlayer(1), true);
+		Engine.Run(0.5f);
+		Assert.True(remote.GetComponent<StatusController>().specialMode);
+		Assert.Equal(camZ, Camera.main.transform.position.z, 2);	// the remote's rocket mode leaves the host's camera
 		PressSpecial();
 		Assert.Contains(Network.Outbox, r => r.ViewID == host.networkView.viewID && r.Method == "SyncForcefield");
 		Assert.Empty(Engine.Errors);
