@@ -262,11 +262,12 @@ public class DemoTests : World {
 		Assert.True(cc.isGrounded);
 
 		Input.SetButton("Fire3", true);
-		Engine.Run(0.1f);
+		Engine.Run(0.25f);
 		Assert.Equal(1f, cc.height);
 		Input.SetButton("Fire3", false);
-		Engine.Run(0.1f);
+		Engine.Run(1f);
 		Assert.Equal(2f, cc.height);
+		Assert.True(cc.isGrounded && player.transform.position.y > 0.9f);   // stood up on the floor after ducking
 
 		Input.SetKey("2", true);
 		Engine.Run(0.1f);

@@ -80,16 +80,28 @@ namespace UnityEngine {
 		public float slopeLimit = 45f;
 		public float stepOffset = 0.3f;
 		bool grounded;
+		Bounds? left;   // where its last Move left it
 		public bool isGrounded { get { return grounded; } }
 		internal override Vector3 LocalCenter { get { return center; } }
 		internal override Vector3 LocalSize { get { return new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius); } }
 
-		// Moves axis by axis (y, x, z), stopping a skin short of any solid collider in the way.
+		// Leaves colliders it overlaps, then moves axis by axis (y, x, z), stopping a skin short of any solid collider in the way.
+		// A trigger it walked into that turned solid (a gate) lets it through, as before.
 		public CollisionFlags Move(Vector3 motion) {
 			var flags = CollisionFlags.None;
 			Vector3 start = transform.position;
 			Bounds b = bounds;
 			var blockers = Physics.Live().Where(c => !c.isTrigger && !Physics.Related(this, c) && !Physics.Ignored(this, c)).Select(c => c.bounds).ToList();
+			foreach (var o in blockers) {   // out of an overlap its last Move did not leave it in (it grew or was moved), the shortest way
+				int axis;
+				float depth;
+				if (left != null && Physics.Penetration(left.Value, o, out axis, out depth) || !Physics.Penetration(b, o, out axis, out depth)) continue;
+				Vector3 c = b.center;
+				float sign = c[axis] < o.center[axis] ? -1f : 1f;
+				c[axis] += sign * depth;
+				b.center = c;
+				flags |= axis != 1 ? CollisionFlags.Sides : (sign > 0f ? CollisionFlags.Below : CollisionFlags.Above);
+			}
 			foreach (int axis in new[] { 1, 0, 2 }) {
 				float d = motion[axis];
 				if (d == 0f) continue;
@@ -101,6 +113,7 @@ namespace UnityEngine {
 			}
 			Vector3 moved = b.center - bounds.center;
 			transform.position = start + moved;
+			left = b;
 			grounded = (flags & CollisionFlags.Below) != 0;
 			return flags;
 		}
@@ -335,7 +348,7 @@ namespace UnityEngine {
 			return new Collision { collider = other, contacts = new[] { cp } };
 		}
 
-		static bool Penetration(Bounds a, Bounds b, out int axis, out float depth) {
+		internal static bool Penetration(Bounds a, Bounds b, out int axis, out float depth) {
 			axis = 0;
 			depth = float.MaxValue;
 			for (int i = 0; i < 3; i++) {
