@@ -41,7 +41,7 @@ public class Bullet : MonoBehaviour
             || (collision.transform.tag == "Enemy"))
         {
             print(RuntimeServices.op_Addition("bullet hit 2  ", collision.transform));
-            collision.transform.SendMessageUpwards("OnHit", (int)damage, SendMessageOptions.DontRequireReceiver);
+            collision.transform.SendMessageUpwards(collision.transform.tag == "DamageZone" ? "ApplyDamage" : "OnHit", (int)damage, SendMessageOptions.DontRequireReceiver);
         }
 
         Kill();

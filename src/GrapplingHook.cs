@@ -197,7 +197,6 @@ public class GrapplingHook : MonoBehaviour {
 		Destroy(temphook);
 		
 		//Also don't show hook render
-		gameObject.active = false;
 		Renderer[] renderer = gameObject.GetComponentsInChildren<Renderer>(true);
 		foreach (Renderer ua in renderer){ 
 			ua.enabled = false;

@@ -300,21 +300,22 @@ public class PrototypeTests : World {
 		AudioClip shot = new AudioClip("shot");
 		Engine.Build(() => {
 			MainCamera();
+			new GameObject("LevelControl", typeof(LevelControl));
+			Block("Floor", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 1));
 			var bullet = BulletPrefab();
-			player = new GameObject("Commando", typeof(CharacterController), typeof(AudioSource));
-			player.tag = "Player";
+			player = Character("Commando");
 			player.transform.position = new Vector3(5, 0, 0);
 			player.GetComponent<CharacterController>().center = new Vector3(0, 1, 0);
+			player.GetComponent<CharacterControl>().standPos = 1;
 			var zone = Child(player, "DamageZone");
 			zone.tag = "DamageZone";
 			zone.transform.localPosition = new Vector3(0, 1, 0);
 			zone.AddComponent<BoxCollider>().size = new Vector3(1.2f, 2.4f, 1.2f);
-			Child(player, "CommandoModel");
-			var gun = Child(player, "GunMesh");
+			var gun = player.transform.Find("GunMesh").gameObject;
 			gun.transform.localPosition = new Vector3(0, 1, 0);
 			var weapon = player.AddComponent<CharacterWeapon>();
 			weapon.gunAim = gun;
-			weapon.muzzleFlash = Child(gun, "MuzzleFlash").transform;
+			weapon.muzzleFlash = gun.transform.Find("MuzzleFlash");
 			weapon.bullet = bullet;
 			weapon.gunshot = shot;
 
@@ -335,6 +336,7 @@ public class PrototypeTests : World {
 		Engine.Run(0.6f);
 		Assert.Equal(6, enemyShots.Count);
 		Assert.Equal(19, ai.clips);
+		Assert.Equal(40, player.GetComponent<CharacterControl>().healthPoints);
 
 		player.transform.position = new Vector3(-12, 0, 0);
 		Engine.Run(0.5f);
@@ -550,8 +552,8 @@ public class PrototypeTests : World {
 
 	// GrapplingHook (the Chaser's swing body, beside the Chaser under ChaserHero): the right button
 	// hangs a hook prefab at the hit with its SpringJoint on this body at the current distance;
-	// vertical input reels it; releasing stows it and hands back to the Chaser (GrappleOff). A miss
-	// shows the full 15-unit rope for 0.1 s and stows.
+	// vertical input reels it; releasing stows it and hands back to the Chaser (GrappleOff), and the
+	// next right click hooks again. A miss shows the full 15-unit rope for 0.1 s and stows.
 	[Fact]
 	public void GrapplingHookHangsTheJointAtTheHitAndReelsIt() {
 		GameObject body = null;
@@ -593,17 +595,26 @@ public class PrototypeTests : World {
 		Input.SetMouseButton(1, false);
 		Engine.Step(1f / 60f);
 		Assert.True(joint == null);
-		Assert.False(body.active || rope.enabled);
+		Assert.False(rope.enabled);
 		Assert.True(body.rigidbody.isKinematic);
 
-		body.active = true;
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		Assert.True(body.active && rope.enabled);
+		joint = GameObject.Find("Hook(Clone)").GetComponent<SpringJoint>();
+		Near(anchor, joint.transform.position);
+		Assert.Same(body.rigidbody, joint.connectedBody);
+		Input.SetMouseButton(1, false);
+		Engine.Step(1f / 60f);
+		Assert.True(joint == null);
+
 		Aim(body.transform.Find("GunMesh"), Vector3.left);
 		Input.SetMouseButton(1, true);
 		Engine.Step(1f / 60f);
 		Assert.True(rope.enabled);
 		Near(new Vector3(-15, 1, 0), rope.GetPosition(1));
 		Engine.Run(0.15f);
-		Assert.False(body.active || rope.enabled);
+		Assert.False(rope.enabled);
 		Assert.Empty(Engine.Errors);
 	}
 
