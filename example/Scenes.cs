@@ -226,6 +226,9 @@ public static class Scenes {
 		trigger.triggerGate = new AudioClip("gate");
 		trigger.isActive = active;
 		ring.AddComponent<cn>().scoreObject = scoreObject;
+		var combo = ring.AddComponent<TriggerAction>();	// passing the ring adds to the combo
+		combo.triggeredAction = TriggeredActions.Combo;
+		combo.isActive = active;	// TriggerScript starts in its action's state
 		foreach (var side in new[] { TriggerType.Front, TriggerType.Back }) {
 			var part = Box(side.ToString(), position + new Vector3(side == TriggerType.Front ? -0.3f : 0.3f, 0, 0), new Vector3(0.2f, 2, 1), true);
 			part.transform.parent = ring.transform;
@@ -235,7 +238,8 @@ public static class Scenes {
 	}
 
 	// One level layout for every offline level: a floor, a start gate that starts the timer, three
-	// rings, an orb behind a gate, a turret, a capsule, a death zone, a pause menu and the HUD.
+	// rings close enough to chain a combo, two orbs behind a gate counted off by DestroyOrbs, a
+	// turret, a capsule, a death zone, a pause menu and the HUD.
 	public static void OfflineLevelScene(int levelNumber) {
 		LevelType type = TypeOf(levelNumber);
 		string playerClass = type == LevelType.Saboteur ? "Saboteur" : type == LevelType.Traceur ? "Tracer" : "Chaser";
@@ -271,27 +275,17 @@ public static class Scenes {
 		gate.triggerObjects = new[] { timer.transform };
 		gate.triggerGate = new AudioClip("gate");
 
-		var rings = new[] { Ring("Ring1", new Vector3(8, 1, 0), scoreText, true), Ring("Ring2", new Vector3(12, 1, 0), scoreText, true), Ring("Ring3", new Vector3(16, 1, 0), scoreText, true) };
+		var rings = new[] { Ring("Ring1", new Vector3(8, 1, 0), scoreText, true), Ring("Ring2", new Vector3(10.5f, 1, 0), scoreText, true), Ring("Ring3", new Vector3(13, 1, 0), scoreText, true) };
 
-		var orb = new GameObject("Orb", typeof(AudioSource), typeof(MeshRenderer));
-		orb.transform.position = new Vector3(20, 3, 0);
-		orb.AddComponent<SphereCollider>().radius = 0.5f;
-		var orbController = orb.AddComponent<OrbController>();
-		orbController.hp = 20;
-		orbController.orbBonus = 100;
-		orbController.orbExplode = Engine.Prefab(new GameObject("OrbExplode", typeof(ParticleEmitter))).GetComponent<ParticleEmitter>();
-		orbController.orbExplodeSnd = new AudioClip("orbexplode");
-		orbController.orbHitSnd = new AudioClip("orbhit");
-		orb.AddComponent<BasicVectorShapes>().lineMaterial = new Material();
-		orb.AddComponent<TriggerAction>().triggeredAction = TriggeredActions.SetActive;
-		orb.AddComponent<cn>().scoreObject = scoreText;
+		var orbs = new GameObject("Orbs").AddComponent<DestroyOrbs>();
+		orbs.orbs = new[] { Orb("Orb", new Vector3(20, 3, 0), scoreText, orbs.gameObject), Orb("Orb2", new Vector3(22, 3, 0), scoreText, orbs.gameObject) };
 		var orbGate = Box("OrbGate", new Vector3(18, 1, 0), new Vector3(0.5f, 3, 4), true);
 		orbGate.AddComponent<AudioSource>();
 		var orbTrigger = orbGate.AddComponent<TriggerScript>();
 		orbTrigger.isGate = true;
 		orbTrigger.isActive = true;
 		orbTrigger.triggerAction = TriggerActions.TriggerObject;
-		orbTrigger.triggerObjects = new[] { orb.transform };
+		orbTrigger.triggerObjects = new[] { orbs.orbs[0].transform, orbs.orbs[1].transform };
 
 		var turret = Turret(new Vector3(40, 0.5f, 0));
 		var capsule = new GameObject("Capsule", typeof(AudioSource), typeof(MeshRenderer));
@@ -320,6 +314,24 @@ public static class Scenes {
 		level.gameover = gameover;
 		level.rings = rings.Length;
 		level.stopList = new[] { player, turret };
+	}
+
+	// A dormant orb that a gate's SetActive wakes; its death counts it off on the DestroyOrbs above it.
+	static GameObject Orb(string name, Vector3 position, GameObject scoreObject, GameObject counter) {
+		var orb = new GameObject(name, typeof(AudioSource), typeof(MeshRenderer));
+		orb.transform.parent = counter.transform;
+		orb.transform.position = position;
+		orb.AddComponent<SphereCollider>().radius = 0.5f;
+		var orbController = orb.AddComponent<OrbController>();
+		orbController.hp = 20;
+		orbController.orbBonus = 100;
+		orbController.orbExplode = Engine.Prefab(new GameObject("OrbExplode", typeof(ParticleEmitter))).GetComponent<ParticleEmitter>();
+		orbController.orbExplodeSnd = new AudioClip("orbexplode");
+		orbController.orbHitSnd = new AudioClip("orbhit");
+		orb.AddComponent<BasicVectorShapes>().lineMaterial = new Material();
+		orb.AddComponent<TriggerAction>().triggeredAction = TriggeredActions.SetActive;
+		orb.AddComponent<cn>().scoreObject = scoreObject;
+		return orb;
 	}
 
 	public static GameObject Turret(Vector3 position) {

@@ -1,9 +1,9 @@
 /*
  * Shootable orb that ignores hits until isActive is set. Each hit plays a sound and subtracts
  * damage. When hp drops to zero or below, it adds orbBonus to the level score, asks for a score
- * pop-up, turns off its visibility control, spawns an explosion, and removes its collider and
- * mesh. A second later, it hands the line from BasicVectorShapes and this object to
- * VectorManager.DestroyObject.
+ * pop-up, counts itself off on the DestroyOrbs above it (Triggered), turns off its visibility
+ * control, spawns an explosion, and removes its collider and mesh. A second later, it hands the
+ * line from BasicVectorShapes and this object to VectorManager.DestroyObject.
  */
 using System;
 using System.Collections;
@@ -60,6 +60,7 @@ public class OrbController : MonoBehaviour
 		UnityRuntimeServices.Invoke(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)), "AddScore", new object[1] { orbBonus }, typeof(MonoBehaviour));
 		// DontRequireReceiver keeps this working when nothing on the object handles SpawnScore.
 		SendMessage("SpawnScore", orbBonus, SendMessageOptions.DontRequireReceiver);
+		SendMessageUpwards("Triggered", SendMessageOptions.DontRequireReceiver);
 		audio.PlayOneShot(orbExplodeSnd);
 		RuntimeServices.SetProperty(GetComponent(typeof(VisibilityControlAlways)), "enabled", false);
 		ParticleEmitter tempExplosion = (ParticleEmitter)Instantiate(orbExplode, transform.position, transform.rotation);

@@ -110,7 +110,8 @@ public class StatusController : MonoBehaviour
         GetComponent<MovementController>().enabled = false;
         GetComponent<GunAimController>().enabled = false;
 
-        GetComponent<WeaponController>().laserRender.enabled = false;
+        if (GetComponent<WeaponController>().laserRender != null)
+            GetComponent<WeaponController>().laserRender.enabled = false;
         GetComponent<WeaponController>().enabled = false;
         GetComponent<AnimationController>().enabled = false;
         

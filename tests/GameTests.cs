@@ -76,11 +76,11 @@ public class GameTests : World {
 		Input.SetAxis("Horizontal", 1);
 		Engine.Run(4);
 		Assert.Equal(0, level.rings);
-		Assert.Equal(15, level.ringScore);
-		int score = Mathf.CeilToInt(15 * (30 / level.levelTime) * 5);
+		Assert.Equal(5 + 10 + 15, level.ringScore);	// the rings chain a combo: x2, x3
+		int score = Mathf.CeilToInt(30 * (30 / level.levelTime) * 5);
 		Assert.InRange(level.levelTime, 1.5f, 3);
 		Assert.Equal("" + Mathf.CeilToInt(30 / level.levelTime * 5), Text("time"));
-		Assert.Equal("15 Ring Bonus", Text("ring"));
+		Assert.Equal("30 Ring Bonus", Text("ring"));
 		Assert.Equal("" + score, Text("score"));
 		Assert.Equal("" + score, Text("hiscore"));
 		Assert.Equal(1, PlayerPrefs.GetInt("SaboteurCurrentLevel"));

@@ -92,10 +92,11 @@ public class LevelTests : World {
 			});
 			return r;
 		}
+		Engine.Run(0.6f);	// past the combo window from the level's start
 		// Ring1 (x 8): front to back, 0.5 above its centre: 5 / 0.5 = 10 points.
 		Rocket(new Vector3(7, 1.5f, 0), 5);
-		// Ring2 (x 12): back to front: the back side has no open window, nothing counts.
-		Rocket(new Vector3(13, 1.5f, 0), -5);
+		// Ring2 (x 10.5): back to front: the back side has no open window, nothing counts.
+		Rocket(new Vector3(11.5f, 1.5f, 0), -5);
 		Engine.Run(0.6f);
 		Assert.Equal(2, level.rings);
 		Assert.Equal(10, level.ringScore);
@@ -226,10 +227,15 @@ public class LevelTests : World {
 		orb.SendMessage("OnHit", Hit(10));
 		Assert.Equal(10, orbController.hp);
 		Assert.Equal(score, level.ringScore);
+		var counter = GameObject.Find("Orbs").GetComponent<DestroyOrbs>();
+		Assert.Equal(2, counter.orbCount);
 		orb.SendMessage("OnHit", Hit(10));
 		Assert.Equal(score + 100, level.ringScore);
+		Assert.Equal(1, counter.orbCount);	// its death counts it off
+		GameObject.Find("Orb2").SendMessage("OnHit", Hit(20));
+		Assert.Equal(-1, counter.orbCount);	// at zero it sends Triggered on its own object, and hears it too
 		Assert.Contains(Engine.SceneObjects(), g => g.GetComponent<ScoreScroll>() && g.GetComponent<TextMesh>().text == "+100");
-		Assert.Single(Named("OrbExplode(Clone)"));
+		Assert.Equal(2, Named("OrbExplode(Clone)").Count());
 		Assert.False(orb.GetComponent<VisibilityControlAlways>().enabled);
 		Engine.Step(1 / 60f);
 		Assert.False(orb.GetComponent<SphereCollider>());

@@ -248,7 +248,13 @@ public class PlayerTests : World {
 
 	[Fact]
 	public void AnAirborneKillWaitsForTheLanding() {
-		var p = Level(2, "Saboteur");
+		Scenes.Register();
+		// A gun without laser sight: Die leaves the absent laser alone.
+		Engine.RegisterScene(2, () => { Scenes.OfflineLevelScene(2); GameObject.Find("Saboteur").GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false; });
+		Engine.LoadScene(2);
+		Engine.Step(1 / 60f);
+		var p = GameObject.Find("Saboteur");
+		Assert.Null(p.GetComponent<WeaponController>().laserRender);
 		var status = p.GetComponent<StatusController>();
 		Input.SetAxis("Vertical", 1);
 		Frames(10);
