@@ -102,7 +102,7 @@ public class AuthMenuController : MonoBehaviour
 				}
 			}
 		}
-		if (Input.GetButton("AuthMenu"))
+		if ((bool)localPlayer && Input.GetButton("AuthMenu"))
 		{
 			if (!isMenuShowing)
 			{

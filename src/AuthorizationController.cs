@@ -17,6 +17,7 @@ public class AuthorizationController : MonoBehaviour
 		if (Network.isServer)
 		{
 			authorizedClass = pclass;
+			authorizedID = -1;
 			for (int i = 0; i < playerIDList.length; i++)
 			{
 				if (object.Equals(playerClass[i], pclass))

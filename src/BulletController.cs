@@ -176,7 +176,7 @@ public class BulletController : MonoBehaviour
     {
         transform.position = pos;
         transform.rotation = rot;
-        GameObject sp = (GameObject) Instantiate(spark, pos, rot);
+        GameObject sp = (GameObject) Instantiate(isRocket ? explosion : spark, pos, rot);
         StartCoroutine_Auto(SelfDestruct());
     }
 

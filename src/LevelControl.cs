@@ -35,7 +35,11 @@ public class LevelControl : MonoBehaviour
 			}
 			GUILayout.EndVertical();
 			remoteIP = GUILayout.TextField(remoteIP, new GUILayoutOption[] { GUILayout.MinWidth(100f) });
-			remotePort = global::UnityScript.Lang.UnityBuiltins.parseInt(GUILayout.TextField(Convert.ToString(remotePort), new GUILayoutOption[] {  }));
+			int port;
+			if (int.TryParse(GUILayout.TextField(Convert.ToString(remotePort), new GUILayoutOption[] {  }), out port))
+			{
+				remotePort = port;
+			}
 		}
 		else if (!char_selected)
 		{

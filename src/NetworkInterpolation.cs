@@ -50,6 +50,7 @@ public class NetworkInterpolation : MonoBehaviour
 							f3 = (f - networkState.timeStamp) / f2;
 						}
 						transform.position = Vector3.Lerp(networkState.pos, networkState2.pos, f3);
+						transform.rotation = Quaternion.Slerp(networkState.rot, networkState2.rot, f3);
 						break;
 					}
 				}
@@ -72,6 +73,10 @@ public class NetworkInterpolation : MonoBehaviour
 				bufferedStates[i] = bufferedStates[i - 1];
 			}
 			bufferedStates[0] = networkState;
+		}
+		else
+		{
+			return;
 		}
 		stateCount = Mathf.Min(stateCount + 1, bufferedStates.Length);
 	}

@@ -155,6 +155,9 @@ public class NetworkTests : World {
 		PressSpecial();
 		Assert.True(status.specialMode);
 		Assert.DoesNotContain(Network.Outbox, r => r.Method == "HandleSpecial");
+
+		Network.ReceiveRPC(Level().networkView.viewID, "SetAuthorized", new NetworkPlayer(1), "Commando");	// a class nobody plays
+		Assert.Contains(Network.Outbox, r => r.Method == "BroadcastAuthorization" && Equals(r.Args[0], -1) && Equals(r.Args[1], "Commando"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -295,7 +298,9 @@ public class NetworkTests : World {
 		Press("Connect");
 		var other = Arrive("Tracer", 0);
 		Receive(other, "SendPos", new Vector3(0, 1, 0), Quaternion.identity);
-		Engine.Step(0.1f);
+		Receive(other, "SendPos", new Vector3(5, 1, 0), Quaternion.identity);	// not newer than the one before: dropped
+		Engine.Step(Frame);
+		Engine.Step(0.1f - Frame);
 		Receive(other, "SendPos", new Vector3(2, 1, 0), Quaternion.identity);
 		Engine.Step(0.05f);
 		Assert.Equal(1, other.transform.position.x, 2);
