@@ -87,8 +87,8 @@ public class TurretAI : MonoBehaviour {
 	void Update () {
 		if(mode == "search") {
 			if(currentTarget) {
-				CalculateRotation();
 				mode = "rotate";
+				CalculateRotation();
 			}
 		}
 		
@@ -212,11 +212,9 @@ public class TurretAI : MonoBehaviour {
 		if(Physics.Raycast(endOfBarrel.position, direction, out hit, fireRange)) {
 			if(hitEffect != null) {
 				Instantiate(hitEffect, hit.point, rotatingPart.rotation);
-				GameObject hitObject = (GameObject)hit.collider.gameObject;
-				// The hit object and its children receive ShotByTurret only inside this branch, so
-				// only when hitEffect is assigned.
-				hitObject.BroadcastMessage("ShotByTurret", this, SendMessageOptions.DontRequireReceiver);
 			}
+			GameObject hitObject = (GameObject)hit.collider.gameObject;
+			hitObject.BroadcastMessage("ShotByTurret", this, SendMessageOptions.DontRequireReceiver);
 		} else {
 			if(missEffect != null) {
 				Instantiate(missEffect, targetPoint, rotatingPart.rotation);
@@ -229,7 +227,7 @@ public class TurretAI : MonoBehaviour {
 		for(int i = 0; i < attackThese.Length; i++) {
 			// Distance is measured from the turret's origin, and the first entry in array order
 			// within range wins, not the nearest.
-			if((transform.position - (attackThese[i].transform.position)).magnitude < engageRange) {
+			if(attackThese[i] && (transform.position - (attackThese[i].transform.position)).magnitude < engageRange) {
 				currentTarget = attackThese[i];
 				UPMessenger.Broadcast("TurretSeenPlayer", this); //UP Messaging
 				break;

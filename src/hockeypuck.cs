@@ -14,7 +14,7 @@ public class hockeypuck : MonoBehaviour
     public virtual void Start()
     {
         puckColliders = gameObject.GetComponentsInChildren(typeof(BoxCollider));
-        rigidbody.inertiaTensorRotation = Quaternion.Euler(new Vector3(0.038f, 0.0125f, 0.038f));
+        rigidbody.inertiaTensor = new Vector3(0.038f, 0.0125f, 0.038f);
         rigidbody.centerOfMass = new Vector3(0, -0.0125f, 0);
         rigidbody.AddRelativeForce(Vector3.forward * power);
     }

@@ -89,6 +89,24 @@ public class DemoTests : World {
 	}
 
 	[Fact]
+	public void AimedTurretPassesADestroyedEntryLocksOnceAndReportsAHitWithoutHitEffect() {
+		TurretWatcher watcher = null;
+		Engine.Build(() => {
+			var target = Box("Player", new Vector3(0, 0, 10), new Vector3(2, 2, 2));   // straight ahead of the head
+			var ai = Turret(target, out watcher);
+			var gone = Box("Gone", new Vector3(5, 0, 0), Vector3.one);
+			Object.Destroy(gone);
+			ai.attackThese = new[] { gone, target };
+			ai.hitEffect = null;
+			ai.targetLockEffect = Engine.Prefab(new GameObject("Lock"));
+		});
+		Engine.Run(0.1f);
+		Assert.Equal(new[] { "seen", "shot by Turret" }, watcher.heard);
+		Assert.Single(Engine.SceneObjects(), g => g.name == "Lock(Clone)");   // already aimed: one lock, no turn
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void AngledTurretLobsAProjectileThatReportsItsTurret() {
 		TurretAI ai = null; TurretWatcher watcher = null;
 		Engine.Build(() => {

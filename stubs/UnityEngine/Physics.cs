@@ -128,6 +128,7 @@ namespace UnityEngine {
 		public bool useGravity = true;
 		public Vector3 centerOfMass;
 		public Quaternion inertiaTensorRotation = Quaternion.identity;
+		public Vector3 inertiaTensor;
 		internal Vector3 acceleration;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
