@@ -17,7 +17,7 @@ public class ShowMuzzleFlash : MonoBehaviour {
 		    Instantiate(particleFX, particleSpawnPosition.position, particleSpawnPosition.rotation);
 		
 		// Choose random offset into the texture
-		int random = Random.Range(1,uvAnimationTileX*uvAnimationTileY);
+		int random = Random.Range(0,uvAnimationTileX*uvAnimationTileY);
 		   
 		// Size of every tile
 		Vector2 size = new Vector2 (1.0f / uvAnimationTileX, 1.0f / uvAnimationTileY);

@@ -149,7 +149,7 @@ public class SpecialController : MonoBehaviour
     // Update is called once per frame
     public virtual void Update()
     {
-        if ((statusController.authorized) && (statusController.specialMode))
+        if ((statusController.authorized) && (statusController.specialMode || forceFieldPause))
             if ((Network.player == networkSetup.owner) || (!statusController.online))
             {
                 #region Tracer code
@@ -158,7 +158,7 @@ public class SpecialController : MonoBehaviour
                     if ((movementController.isMoving) || (movementController.movement.isJumping) ||
                         (movementController.movement.isFalling))
                     {
-                        if (forceFieldOn)
+                        if (forceFieldOn && !forceFieldPause)
                         {
                             StartCoroutine(DisableForcefield());
                             forceFieldPause = true;

@@ -110,7 +110,7 @@ public class WeaponController : MonoBehaviour
 						laserRender.SetPosition((int)1, laserHitPos);
 					}
 				}
-				else {
+				else if (laserRender) {
 					laserRender.enabled = false;
 				}
 				if (weaponStats.automatic == true) {
@@ -201,7 +201,7 @@ public class WeaponController : MonoBehaviour
 	
 		if (Network.isServer == true || statusController.online == false) {
 			if (serverLeftMouseInput == true) {
-				if (Time.time - shootStart >= weaponStats.fireRate || Time.time < weaponStats.fireRate) {
+				if (Time.time - shootStart >= weaponStats.fireRate || shootStart == 0) {
 					if (clipCount > 0 || clipCount < 0) {
 						StartCoroutine_Auto(Shoot());
 						shootStart = Time.time;
@@ -460,6 +460,10 @@ public class WeaponController : MonoBehaviour
 				laserRender.SetWidth((float)0.1, (float)0.1);
 				laserRender.SetColors(new Color((float)1, (float)0.5, (float)0, (float)1), new Color((float)1, (float)0, (float)0, (float)0.5));
 				laserRender.material.renderQueue += 1;
+				if (!laserDot) {
+					laserDot = (GameObject)Instantiate(weaponStats.laserDot, transform.position, Quaternion.identity);
+					RuntimeServices.SetProperty((object)(laserDot.GetComponent(typeof(MeshRenderer))), "enabled", (object)(false));
+				}
 				yield return new WaitForSeconds((float)0.3);
 				laserRender.enabled = true;
 			}
@@ -479,22 +483,22 @@ public class WeaponController : MonoBehaviour
 			currentWeapon.parent = gunParent;
 		}
 		if (weapon == Weapons.EXXPro) {
-			currentWeapon = (Transform)Instantiate(weaponsList[0], attachPoint.position, attachPoint.rotation);
+			currentWeapon = (Transform)Instantiate(weaponsList[1], attachPoint.position, attachPoint.rotation);
 			currentWeapon.name = "EXXPro";
 			currentWeapon.parent = gunParent;
 		}
 		if (weapon == Weapons.SABER) {
-			currentWeapon = (Transform)Instantiate(weaponsList[0], attachPoint.position, attachPoint.rotation);
+			currentWeapon = (Transform)Instantiate(weaponsList[2], attachPoint.position, attachPoint.rotation);
 			currentWeapon.name = "SABER";
 			currentWeapon.parent = gunParent;
 		}
 		if (weapon == Weapons.PULSE) {
-			currentWeapon = (Transform)Instantiate(weaponsList[0], attachPoint.position, attachPoint.rotation);
+			currentWeapon = (Transform)Instantiate(weaponsList[3], attachPoint.position, attachPoint.rotation);
 			currentWeapon.name = "PULSE";
 			currentWeapon.parent = gunParent;
 		}
 		if (weapon == Weapons.GATLING) {
-			currentWeapon = (Transform)Instantiate(weaponsList[0], attachPoint.position, attachPoint.rotation);
+			currentWeapon = (Transform)Instantiate(weaponsList[4], attachPoint.position, attachPoint.rotation);
 			currentWeapon.name = "GATLING";
 			currentWeapon.parent = gunParent;
 

@@ -154,6 +154,26 @@ public class PlayerTests : World {
 		Assert.Empty(Engine.Errors);
 	}
 
+	[Fact]
+	public void TheEquippedWeaponIsItsOwnGun() {
+		Scenes.Register();
+		// A second gun in the list, without laser sight, equipped as the EXXPro.
+		Engine.RegisterScene(2, () => {
+			Scenes.OfflineLevelScene(2);
+			var p = GameObject.Find("Saboteur");
+			var weapons = p.GetComponent<WeaponController>();
+			var gun = weapons.weaponsList[0];
+			weapons.weaponsList = new[] { gun, Scenes.Gun("Gun2", gun.GetComponent<Weapon>().projectile, false) };
+			p.GetComponent<StatusController>().equippedWeapon = Weapons.EXXPro;
+		});
+		Engine.LoadScene(2);
+		Engine.Step(1 / 60f);
+		var equipped = GameObject.Find("Saboteur").GetComponent<WeaponController>();
+		Assert.Equal("EXXPro", equipped.currentWeapon.name);
+		Assert.False(equipped.weaponStats.laserSight);
+		Assert.Null(equipped.laserRender);
+	}
+
 	static int Shots(GameObject p) { return p.audio.Played.Count(c => c.name == "gunshot1"); }
 
 	static void Click(Vector3 target) {
@@ -316,6 +336,50 @@ public class PlayerTests : World {
 		AimAt(high, 60);
 		Assert.InRange(Camera.main.transform.position.z, cameraZ - 0.2f, cameraZ + 0.2f);
 		Assert.Equal("P15", weapons.currentWeapon.name);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheRocketLauncherAimsByLaserWhenTheGunHasNone() {
+		Scenes.Register();
+		Engine.RegisterScene(2, () => { Scenes.OfflineLevelScene(2); GameObject.Find("Saboteur").GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false; });
+		Engine.LoadScene(2);
+		Engine.Step(1 / 60f);
+		var weapons = GameObject.Find("Saboteur").GetComponent<WeaponController>();
+		var low = new Vector3(-5.5f, 1.3f, 0);
+		AimAt(low, 10);
+		Press("Special", low);
+		AimAt(low, 30);
+		Assert.Equal("EXXPRO", weapons.currentWeapon.name);
+		Assert.True(weapons.laserRender.enabled);
+		var dot = GameObject.Find("LaserDot(Clone)");
+		Assert.True(dot.renderer.enabled);
+		Assert.Equal(weapons.laserHitPos, dot.transform.position);
+		Press("Special", low);
+		AimAt(low, 30);
+		Assert.Equal("P15", weapons.currentWeapon.name);
+		Assert.False(weapons.laserRender.enabled);
+		Assert.False(dot.renderer.enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SpecialModeWithNoLaserSightAtAll() {
+		Scenes.Register();
+		Engine.RegisterScene(2, () => {
+			Scenes.OfflineLevelScene(2);
+			var p = GameObject.Find("Saboteur");
+			p.GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false;
+			p.GetComponent<SpecialController>().specialWeapon.GetComponent<Weapon>().laserSight = false;
+		});
+		Engine.LoadScene(2);
+		Engine.Step(1 / 60f);
+		var weapons = GameObject.Find("Saboteur").GetComponent<WeaponController>();
+		var low = new Vector3(-5.5f, 1.3f, 0);
+		Press("Special", low);
+		AimAt(low, 10);
+		Assert.Equal("EXXPRO", weapons.currentWeapon.name);
+		Assert.Null(weapons.laserRender);
 		Assert.Empty(Engine.Errors);
 	}
 
