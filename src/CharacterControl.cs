@@ -399,7 +399,7 @@ public class CharacterControl : MonoBehaviour {
             // depends on frame rate.
             finalDirection += new Vector3(0, -0.5f, 0);
 
-            movement.collisionFlags = controller.Move(finalDirection * Time.deltaTime);
+            if (controller) movement.collisionFlags = controller.Move(finalDirection * Time.deltaTime);
             // Calculate the velocity based on the current and previous position.  
             // This means our velocity will only be the amount the character actually moved as a result of collisions.
             // Function is Frame rate independent
@@ -407,7 +407,7 @@ public class CharacterControl : MonoBehaviour {
 
             // Landing ends the grapple state and clears direction, so normal movement starts from
             // rest.
-            if(controller.isGrounded == true)
+            if(controller && controller.isGrounded == true)
             {
                 grappleFall = false;
                 grappleOn = false;

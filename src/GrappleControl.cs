@@ -176,7 +176,7 @@ public class GrappleControl : MonoBehaviour{
 				
 				yield return new WaitForSeconds(0.1f);
 				
-				StowHook();
+				if (!grappleOn) StowHook();
 			}
 		}
 	}

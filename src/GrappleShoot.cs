@@ -96,7 +96,7 @@ public class GrappleShoot : MonoBehaviour {
 				//Disable rope after a tenth of a second
 				yield return new WaitForSeconds(0.1f);
 				
-				StowHook();
+				if (!grappleOn) StowHook();
 				
 			}
 			 

@@ -178,7 +178,7 @@ public class GrapplingHook : MonoBehaviour {
 			
 				//Disable rope after a tenth of a second
 				yield return new WaitForSeconds(0.1f);
-				StowHook();
+				if (!grappleOn) StowHook();
 				
 			}
 			 

@@ -68,7 +68,7 @@ public class Ninjarope : MonoBehaviour
 			
 			if (Input.GetAxis("Vertical") != 0)
 			{
-				ropeLength -= (Input.GetAxis("Vertical")/2);
+				ropeLength = Mathf.Max(0, ropeLength - Input.GetAxis("Vertical")/2);
 			}
 				
 		}

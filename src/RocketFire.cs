@@ -37,7 +37,7 @@ public class RocketFire : MonoBehaviour
 	
 	public void Update()
 	{
-		if (Input.GetMouseButtonDown(1))
+		if (Input.GetMouseButtonDown(1) && !firedRocket)
 		{
 			SpecialAction();
 		}
@@ -73,7 +73,8 @@ public class RocketFire : MonoBehaviour
 		
 		RaycastHit hit;
 		
-		Physics.Raycast(ray,out hit,100,layerMask);
+		if (!Physics.Raycast(ray,out hit,100,layerMask))
+			hit.point = ray.GetPoint(100);
 			
 		//update tracer render
 		tracerRender.SetPosition(0,gunAim.transform.position);

@@ -72,7 +72,8 @@ public class Sniper : MonoBehaviour
 		
 		RaycastHit hit;
 		
-		Physics.Raycast(ray,out hit,1000,layerMask);
+		if (!Physics.Raycast(ray,out hit,1000,layerMask))
+			hit.point = ray.GetPoint(1000);
 			
 		//update tracer render
 		tracerRender.SetPosition(0,gunAim.transform.position);
@@ -101,6 +102,8 @@ public class Sniper : MonoBehaviour
 			hit.collider.SendMessageUpwards("ApplyDamage",sniperDamage,SendMessageOptions.DontRequireReceiver);
 			StartCoroutine(ShowMuzzleFlash());
 			audiosource.PlayOneShot(gunshot);
+		} else {
+			StartCoroutine(ShowTracer(ray.GetPoint(100)));
 		}
 	}
 	

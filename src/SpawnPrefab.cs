@@ -1,10 +1,9 @@
 /*
  * Spawns a character locally on every machine instead of through Network.Instantiate. OnSelectChar
- * stores the chosen class and sends a buffered SpawnPlayer RPC to everyone. Each receiver builds
- * the prefab from its own charClass, hooks it to LevelControl, the main camera and every
- * "Enemy"-tagged object. It then gives the prefab's two NetworkViews the view IDs carried by the
- * RPC. charClass must be set before the RPC runs, because SpawnPlayer reads the field and does not
- * take the class as a parameter.
+ * stores the chosen class and sends a buffered SpawnPlayer RPC with it to everyone. Each receiver
+ * builds the prefab of the class carried by the RPC and hooks it to every "Enemy"-tagged object;
+ * only the machine that chose it hooks it to LevelControl and the main camera. It then gives the
+ * prefab's two NetworkViews the view IDs carried by the RPC.
  */
 using UnityEngine;
 
@@ -27,9 +26,8 @@ private UnityScript.Lang.Array playerInfo = new UnityScript.Lang.Array();
 	localPlayer = Network.player;
 	localTransformViewID = Network.AllocateViewID();
 	localAnimationViewID = Network.AllocateViewID();
-	// AllBuffered includes the sender, so this machine runs SpawnPlayer too, after charClass has
-	// been set above.
-	networkView.RPC("SpawnPlayer", RPCMode.AllBuffered, localPlayer, localTransformViewID, localAnimationViewID);
+	// AllBuffered includes the sender, so this machine runs SpawnPlayer too.
+	networkView.RPC("SpawnPlayer", RPCMode.AllBuffered, charClass, localPlayer, localTransformViewID, localAnimationViewID);
 	isInstantiated = true;
 }
 
@@ -51,31 +49,33 @@ public void selectedChar(GameObject target){
 }
 
 [RPC]
-public void SpawnPlayer (NetworkPlayer playerIdentifier, NetworkViewID transformViewID, NetworkViewID animationViewID) {
+public void SpawnPlayer (string characterClass, NetworkPlayer playerIdentifier, NetworkViewID transformViewID, NetworkViewID animationViewID) {
 
 Debug.Log("Instantiating player " + playerIdentifier);
 //Spawn the player's character prefab 
 Transform character = null;
 
-	// All four classes spawn at (1,4,0) with no rotation. An unset or unmatched charClass leaves
+	// All four classes spawn at (1,4,0) with no rotation. An unmatched characterClass leaves
 	// character null.
-	if(charClass == "Chaser"){
+	if(characterClass == "Chaser"){
 	 character = (Transform)Instantiate(chaserPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
 	 
-	 if(charClass == "Commando"){
+	 if(characterClass == "Commando"){
 	 character = (Transform)Instantiate(commandoPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
 	 
-	 if(charClass == "Tracer"){
+	 if(characterClass == "Tracer"){
 	 character = (Transform)Instantiate(tracerPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
 	 
-	 if(charClass == "Saboteur"){
+	 if(characterClass == "Saboteur"){
 	 character = (Transform)Instantiate(saboteurPrefab, new Vector3(1,4,0), Quaternion.Euler(0,0,0));}
 	 
-	 character.name = charClass;
+	 character.name = characterClass;
+ if (playerIdentifier == Network.player) {
  GetComponent<LevelControl>().player_controller = character.GetComponent<CharacterControl>(); 
  
  
  Camera.main.SendMessage("selectChar", character);
+ }
  selectedChar(character.gameObject);
  NetworkView[] nViews = character.GetComponents<NetworkView>();
 	// View IDs are given by position: the first NetworkView gets the transform ID and the second
@@ -86,7 +86,7 @@ Transform character = null;
 		nViews[0].viewID = transformViewID;
 		nViews[1].viewID = animationViewID;
 		//If we were the one who spawned the prefab...
-		if (playerIdentifier == localPlayer) {
+		if (playerIdentifier == Network.player) {
 			//...register ourselves to receive input from the user
 			Debug.Log("Enabling user input as this is the local player");
 			character.GetComponent<CharacterControl>().enabled = true;

@@ -154,9 +154,10 @@ public class grapple : MonoBehaviour
 				ropeRender.SetPosition(0, originPos);
 				// it misses and caps out at 15
 				ropeRender.SetPosition(1, ropeRay.GetPoint(15));
-				// The missed rope stays on screen for 0.1 seconds before StowHook hides it.
+				// The missed rope stays on screen for 0.1 seconds before StowHook hides it, unless a
+				// later shot has hooked meanwhile.
 				yield return new WaitForSeconds(0.1f);
-				StowHook();
+				if (!grappleOn) StowHook();
 			}
 		}
 	}

@@ -90,8 +90,8 @@ public class PrototypeTests : World {
 		var spawn = Network.Outbox.Single(r => r.Method == "SpawnPlayer");
 		Assert.Equal(RPCMode.AllBuffered, spawn.Mode);
 		var views = chaser.GetComponents<NetworkView>();
-		Assert.Equal((NetworkViewID)spawn.Args[1], views[0].viewID);
-		Assert.Equal((NetworkViewID)spawn.Args[2], views[1].viewID);
+		Assert.Equal((NetworkViewID)spawn.Args[2], views[0].viewID);
+		Assert.Equal((NetworkViewID)spawn.Args[3], views[1].viewID);
 		Assert.NotEqual(NetworkViewID.unassigned, views[0].viewID);
 		Assert.NotEqual(views[0].viewID, views[1].viewID);
 		Engine.Step(1f / 60f);
@@ -123,7 +123,7 @@ public class PrototypeTests : World {
 		level.SendMessage("OnSelectChar", "Chaser");
 		var remote = new NetworkPlayer(1);
 		NetworkViewID a = new NetworkViewID(7, remote), b = new NetworkViewID(8, remote);
-		Network.ReceiveRPC(level.networkView.viewID, "SpawnPlayer", remote, remote, a, b);
+		Network.ReceiveRPC(level.networkView.viewID, "SpawnPlayer", remote, "Chaser", remote, a, b);
 		var copy = Network.FindView(a).gameObject;
 		Assert.Equal(b, copy.GetComponents<NetworkView>()[1].viewID);
 		Assert.Contains("There are now 1 players active", Engine.Log);
@@ -133,6 +133,37 @@ public class PrototypeTests : World {
 		Assert.False(copy.GetComponent<CharacterWeapon>().enabled);
 		Engine.Step(1f / 60f);
 		Assert.Equal(2, Engine.SceneObjects().Count(g => g.GetComponent<CharacterControl>() != null));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// On a client, the server's buffered spawns, before and after this machine chooses, build the
+	// server's class and stay remote; only this machine's own spawn takes the controller and camera.
+	[Fact]
+	public void PrototypeClientSpawnsOthersInTheirClass() {
+		GameObject level = null;
+		Engine.Build(() => {
+			MainCamera();
+			level = new GameObject("LevelControl", typeof(NetworkView), typeof(LevelControl));
+			var spawn = level.AddComponent<SpawnPrefab>();
+			foreach (var name in new[] { "Chaser", "Commando" }) {
+				var prefab = Character(name, typeof(NetworkView), typeof(NetworkView));
+				prefab.GetComponent<CharacterControl>().enabled = false;
+				if (name == "Chaser") spawn.chaserPrefab = Engine.Prefab(prefab).transform;
+				else spawn.commandoPrefab = Engine.Prefab(prefab).transform;
+			}
+		});
+		Network.Connect("127.0.0.1", 25000);
+		var server = new NetworkPlayer(0);
+		var control = level.GetComponent<LevelControl>();
+		Network.ReceiveRPC(level.networkView.viewID, "SpawnPlayer", server, "Commando", server, new NetworkViewID(1, server), new NetworkViewID(2, server));
+		Assert.False(GameObject.Find("Commando").GetComponent<CharacterControl>().enabled);
+		Assert.Null(control.player_controller);
+		level.SendMessage("OnSelectChar", "Chaser");
+		Network.ReceiveRPC(level.networkView.viewID, "SpawnPlayer", server, "Commando", server, new NetworkViewID(3, server), new NetworkViewID(4, server));
+		var chaser = GameObject.Find("Chaser").transform;
+		Assert.Same(chaser.GetComponent<CharacterControl>(), control.player_controller);
+		Assert.Equal(chaser, Camera.main.GetComponent<CameraScrolling>().target);
+		Assert.Equal(2, Engine.SceneObjects().Count(g => g.name == "Commando"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -442,7 +473,8 @@ public class PrototypeTests : World {
 	}
 
 	// Holding the right button shows Sniper's laser and dot and pulls the camera back; releasing
-	// shoots along the aim: the character hit takes sniperDamage.
+	// shoots along the aim: the character hit takes sniperDamage. Aimed at nothing, the laser reaches
+	// its full 1000 units and still goes off on release.
 	[Fact]
 	public void PrototypeSniperShot() {
 		var target = Platformer();
@@ -472,6 +504,14 @@ public class PrototypeTests : World {
 		Assert.Equal(70, target.healthPoints);
 		Engine.Run(0.6f);
 		Assert.False(laser.enabled);
+
+		sniper.transform.Find("GunMesh").rotation = Quaternion.LookRotation(Vector3.left);
+		Input.SetMouseButton(1, true);
+		Engine.Step(1f / 60f);
+		Assert.Equal(-1008f, laser.GetPosition(1).x, 3);
+		Input.SetMouseButton(1, false);
+		Engine.Run(0.6f);
+		Assert.False(laser.enabled || GameObject.Find("Dot(Clone)").renderer.enabled);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -504,8 +544,9 @@ public class PrototypeTests : World {
 	}
 
 	// RocketFire's right button launches a rocket and shows the laser and its dot where the gun's ray
-	// meets a wall; the rocket steers to the dot as the aim moves, explodes on contact, and tells the
-	// launcher (RocketDeath), which hides the laser and the dot.
+	// meets a wall, or 100 units out where it meets none; the rocket steers to the dot as the aim
+	// moves, explodes on contact, and tells the launcher (RocketDeath), which hides the laser and the
+	// dot. Another click while it flies launches none.
 	[Fact]
 	public void RocketFollowsTheLaserDotAndExplodesOnContact() {
 		GameObject launcher = null;
@@ -536,6 +577,10 @@ public class PrototypeTests : World {
 		Near(new Vector3(9.5f, 1, 0), dot.transform.position);
 		Engine.Run(0.5f);
 		Assert.True(rocketGo.transform.position.x > 2 && rocketGo.transform.position.y == 1);
+		Input.SetMouseButton(1, false);
+		Input.SetMouseButton(1, true);
+		Engine.Run(2f / 60f);
+		Assert.Single(Engine.SceneObjects(), g => g.name == "Rocket(Clone)");
 		launcher.transform.Find("GunMesh").rotation = Quaternion.LookRotation(new Vector3(4, 6.5f, 0));
 		Engine.Step(1f / 60f);
 		Near(new Vector3(4, 7.5f, 0), dot.transform.position);
@@ -547,6 +592,15 @@ public class PrototypeTests : World {
 		Assert.InRange(boom.transform.position.x, 3f, 5f);
 		Assert.False(trail.GetComponent<ParticleEmitter>().emit);
 		Assert.False(laser.enabled || dot.renderer.enabled);
+
+		launcher.transform.Find("GunMesh").rotation = Quaternion.LookRotation(Vector3.left);
+		Input.SetMouseButton(1, false);
+		Input.SetMouseButton(1, true);
+		Engine.Run(2f / 60f);
+		Near(new Vector3(-100, 1, 0), laser.GetPosition(1));
+		Near(new Vector3(-100, 1, 0), dot.transform.position);
+		Engine.Run(0.5f);
+		Assert.True(GameObject.Find("Rocket(Clone)").transform.position.x < -2);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -678,8 +732,8 @@ public class PrototypeTests : World {
 
 	// Ninjarope: the right button ropes the body to where the ray toward the mouse meets a wall; each
 	// frame the rope pulls its velocity toward the point on the rope's circle it heads for, which
-	// settles a grounded body under the anchor; releasing lets go, and the run is capped at runSpeed
-	// (0.3) a frame.
+	// settles a grounded body under the anchor; reeling it all the way in lifts the body there;
+	// releasing lets go, and the run is capped at runSpeed (0.3) a frame.
 	[Fact]
 	public void NinjaropeSwingsTheBodyUnderTheAnchorUntilReleased() {
 		GameObject player = null;
@@ -702,6 +756,10 @@ public class PrototypeTests : World {
 		Engine.Run(1.5f);
 		Assert.InRange(player.transform.position.x, 4.3f, 4.7f);
 		Near(player.transform.position, rope.GetPosition(0));
+		Input.SetAxis("Vertical", 1);
+		Engine.Run(4f);
+		Assert.True(player.transform.position.y > 4);
+		Input.SetAxis("Vertical", 0);
 		Input.SetMouseButton(1, false);
 		Input.SetAxis("Horizontal", 1);
 		Engine.Run(1f);
