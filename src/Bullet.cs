@@ -54,11 +54,9 @@ public class Bullet : MonoBehaviour
 
     public virtual IEnumerator showSpark(ContactPoint contact)
     {
-        ParticleEmitter tempSpark = (ParticleEmitter)Instantiate(spark, contact.point, Quaternion.FromToRotation(Vector3.up, contact.normal));
-        // Kill destroys this bullet in the same frame, which ends this coroutine here, so the spark
-        // is timed to go by itself after its tenth of a second.
-        Destroy(tempSpark.gameObject, 0.1f);
-        yield break;
+        Instantiate(spark, contact.point, Quaternion.FromToRotation(Vector3.up, contact.normal));
+        yield return new WaitForSeconds(0.1f);
+        spark.emit = false;
     }
 
 

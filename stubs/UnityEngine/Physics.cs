@@ -127,7 +127,6 @@ namespace UnityEngine {
 		public bool isKinematic;
 		public bool useGravity = true;
 		public Vector3 centerOfMass;
-		public Quaternion inertiaTensorRotation = Quaternion.identity;
 		public Vector3 inertiaTensor;
 		internal Vector3 acceleration;
 
