@@ -42,7 +42,7 @@ public class MoveWayPoints : MonoBehaviour {
 
 	public void Update () {
 
-		if (startMoving && !(Time.time - triggeredTime <= startDelay)) {
+		if (startMoving && waypoints.Length > 0 && !(Time.time - triggeredTime <= startDelay)) {
 
 			float distanceToWaypoint = Vector3.Distance(transform.position, (Vector3)waypointList[nextWaypoint]);
 	

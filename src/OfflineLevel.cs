@@ -75,9 +75,10 @@ public class OfflineLevel : MonoBehaviour {
 			orbCount -= 1;
 		}
 		
-		if (!destroyOrbs && rings < 1 || destroyOrbs && orbCount == 0 || obstacleCourse || race) {
+		if (!levelComplete && (!destroyOrbs && rings < 1 || destroyOrbs && orbCount == 0 || obstacleCourse || race)) {
 			print("levelend");
 			StartCoroutine(LevelEnd()); 
+			levelComplete = true;
 		}
 	}
 	
@@ -86,7 +87,7 @@ public class OfflineLevel : MonoBehaviour {
 			TimerUI.GetComponent<TriggerAction>().TriggerStop();
 		}
 		
-		levelTime = Time.time - TimerUI.GetComponent<TriggerAction>().startTime;	
+		levelTime = TimerUI ? Time.time - TimerUI.GetComponent<TriggerAction>().startTime : avgLevelTime;	
 		levelTime = (float)System.Math.Round(levelTime, 2);
 		
 		int thisLvlScore;

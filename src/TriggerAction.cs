@@ -41,7 +41,7 @@ public class TriggerAction : MonoBehaviour
 			int levelNumber = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)),"levelNumber"));
 			Application.LoadLevel(levelNumber + 1);
             if (levelNumber > PlayerPrefs.GetInt("SaboteurCurrentLevel"))
-                PlayerPrefs.SetInt("SaboteurCurrentLevel",1);
+                PlayerPrefs.SetInt("SaboteurCurrentLevel",levelNumber);
 			print("load level: " + (levelNumber + 1));
 		}
 	}

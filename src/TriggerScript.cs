@@ -203,8 +203,10 @@ public class TriggerScript : MonoBehaviour
 		// by one per call.
 		RuntimeServices.SetProperty(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)), "rings", RuntimeServices.InvokeBinaryOperator("op_Subtraction",UnityRuntimeServices.GetProperty(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)),"rings"),1));
 		// The message reaches every script on this object, so a gate's own Triggered deactivates
-		// it, and any TriggerAction here runs too.
+		// it, and any TriggerAction here runs too; a ring is deactivated after it, so a later hit
+		// cannot count it again.
 		gameObject.SendMessage("Triggered");
+		isActive = false;
 		audiosource.clip = triggerRing;
 		audiosource.Play();
 		// Float division rounded up: accuracyBonus 5 with accuracy 2 gives 2.5, so 3 points;

@@ -12,8 +12,8 @@ public class cn : UnityEngine.MonoBehaviour
 		UnityEngine.GameObject scoreInstance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(scoreObject, transform.position, UnityEngine.Quaternion.identity);
 		UnityEngine.Color scoreColor = UnityEngine.Color.yellow;
 		UnityEngine.TextMesh scoreText = scoreInstance.GetComponent<UnityEngine.TextMesh>();
-		// This sets the font's shared material, so every text that uses this font is tinted.
-		scoreText.font.material.color = scoreColor;
+		// The renderer's own copy of the material, so only this text is tinted.
+		scoreInstance.renderer.material.color = scoreColor;
 		scoreText.text = "+" + score;
 	}
 	public virtual void  Main (){}

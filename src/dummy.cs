@@ -118,6 +118,8 @@ public class TurretController : UnityEngine.MonoBehaviour {
             //if don't have a set objective player target, check for a target in range
             if (!targetFocus){
                 if (playerTarget == null){
+                    // A lost target's delay is dropped, so the next one waits the full thinkTime.
+                    thinking = false;
                     float closestTarget =  0.0f;
                     int layerMask = 1 << 10;
                     // OverlapSphere with mask 1 << 10 returns only colliders on layer 10 within
@@ -244,9 +246,9 @@ public class TurretController : UnityEngine.MonoBehaviour {
         reloading = false;
     }
     public virtual System.Collections.IEnumerator  OnHit (HitInfo hitInfo){
-        // Hits that arrive after HP has reached zero are ignored, so the death steps run only
-        // once.
-        if (turretHP > 0)
+        // Hits that arrive after the death steps have run are ignored, so they run only once; a
+        // client whose HP the server has already set to zero dies on its next hit.
+        if (!isDead)
         {
             audio.PlayOneShot(hitAudio, 0.6f);
             UnityEngine.MonoBehaviour.print("onhit");

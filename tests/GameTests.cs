@@ -131,8 +131,44 @@ public class GameTests : World {
 		Assert.Equal("9999", Text("hiscore"));
 		Assert.Equal(5, PlayerPrefs.GetInt("SaboteurCurrentLevel"));
 		Assert.Equal(9999, PlayerPrefs.GetInt("SaboteurScore2"));
+		Level().SendMessage("Triggered");	// a later trigger does not end the level again
+		Engine.Run(1.1f);
+		Assert.Equal(150, OfflineLevel.levelScore);
+		Assert.Single(Kongregate.submitted);
 		Click(180, 415);
 		Assert.Equal(3, Application.loadedLevel);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Without a timer there is no measured time, so no time bonus.
+	[Fact]
+	public void LevelEndWithoutTimer() {
+		Load(3);
+		var level = Level();
+		level.TimerUI = null;
+		level.ringScore = 10;
+		level.rings = 0;
+		Engine.Run(1.1f);
+		Assert.Equal("0", Text("time"));
+		Assert.Equal("50", Text("score"));
+		Assert.Equal(50, PlayerPrefs.GetInt("SaboteurScore2"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// A NextLevel action past the saved progress advances it to the level it loads.
+	[Fact]
+	public void NextLevelAdvancesProgress() {
+		PlayerPrefs.SetInt("SaboteurCurrentLevel", 2);
+		Load(3);
+		TriggerAction exit = null;
+		Engine.Build(() => {
+			exit = new GameObject("Exit").AddComponent<TriggerAction>();
+			exit.triggeredAction = TriggeredActions.NextLevel;
+		});
+		exit.SendMessage("Triggered");
+		Engine.Step(Frame);
+		Assert.Equal(4, Application.loadedLevel);
+		Assert.Equal(3, PlayerPrefs.GetInt("SaboteurCurrentLevel"));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -67,6 +67,8 @@ public class LevelTests : World {
 		Assert.NotEqual("", timer.text);
 		var popup = Engine.SceneObjects().Single(g => g.GetComponent<ScoreScroll>());
 		Assert.Equal("+5", popup.GetComponent<TextMesh>().text);
+		ring.SendMessage("OnHit", Hit(10));	// a counted ring is not counted again before it is gone
+		Assert.Equal(2, level.rings);
 		Engine.Run(0.25f);
 		Assert.InRange(ring.transform.eulerAngles.y, 1, 359);
 		Assert.True(ring.transform.localScale.x < 1);
@@ -184,6 +186,46 @@ public class LevelTests : World {
 		Engine.Step(1 / 60f);
 		Assert.False(GameObject.Find("Turret/TurretHolder"));
 		Assert.Single(Named("TurretExplosion(Clone)"));
+		Engine.Run(1);
+		Assert.False(turretGo);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TurretThinksAgainForANewTarget() {
+		Level(2);
+		var turret = GameObject.Find("Turret").GetComponent<TurretController>();
+		GameObject Target() {
+			GameObject t = null;
+			Engine.Build(() => {
+				t = new GameObject("Target", typeof(CharacterController)) { layer = 10 };
+				t.transform.position = new Vector3(33, 1, 0);
+			});
+			return t;
+		}
+		var first = Target();
+		Engine.Run(2.1f);
+		Object.Destroy(first);	// destroyed in fire range after thinkTime
+		Engine.Step(1 / 60f);
+		int clip = turret.clipCount;
+		Assert.InRange(clip, 1, 5);
+		Target();
+		Engine.Run(1);
+		Assert.Equal(clip, turret.clipCount);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void OnlineTurretDiesOnAClientAfterTheServersHp() {
+		Level(2);
+		var turretGo = GameObject.Find("Turret");
+		turretGo.GetComponent<TurretController>().online = true;
+		Network.Connect("server", 25000);
+		turretGo.SendMessage("OnHit", Hit(60));	// the killing hit: a client leaves HP to the server
+		turretGo.SendMessage("UpdateStatus", -10);
+		turretGo.SendMessage("OnHit", Hit(10));
+		Engine.Step(1 / 60f);
+		Assert.False(GameObject.Find("Turret/TurretHolder"));
 		Engine.Run(1);
 		Assert.False(turretGo);
 		Assert.Empty(Engine.Errors);
