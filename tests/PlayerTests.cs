@@ -12,12 +12,16 @@ public class PlayerProbe : MonoBehaviour {
 
 // The player's jobs in an offline level of the example (jobs 3-7): input through OfflineInput and the mouse.
 public class PlayerTests : World {
-	static GameObject Level(int scene, string player) {
+	// setUp changes the player as the scene builds it, before its scripts wake.
+	static GameObject Level(int scene, string player, System.Action<GameObject> setUp = null) {
 		Scenes.Register();
+		if (setUp != null) Engine.RegisterScene(scene, () => { Scenes.OfflineLevelScene(scene); setUp(GameObject.Find(player)); });
 		Engine.LoadScene(scene);
 		Engine.Step(1 / 60f);
 		return GameObject.Find(player);
 	}
+
+	static void NoLaserSight(GameObject p) { p.GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false; }
 
 	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(1 / 60f); }
 
@@ -156,19 +160,13 @@ public class PlayerTests : World {
 
 	[Fact]
 	public void TheEquippedWeaponIsItsOwnGun() {
-		Scenes.Register();
 		// A second gun in the list, without laser sight, equipped as the EXXPro.
-		Engine.RegisterScene(2, () => {
-			Scenes.OfflineLevelScene(2);
-			var p = GameObject.Find("Saboteur");
+		var equipped = Level(2, "Saboteur", p => {
 			var weapons = p.GetComponent<WeaponController>();
 			var gun = weapons.weaponsList[0];
 			weapons.weaponsList = new[] { gun, Scenes.Gun("Gun2", gun.GetComponent<Weapon>().projectile, false) };
 			p.GetComponent<StatusController>().equippedWeapon = Weapons.EXXPro;
-		});
-		Engine.LoadScene(2);
-		Engine.Step(1 / 60f);
-		var equipped = GameObject.Find("Saboteur").GetComponent<WeaponController>();
+		}).GetComponent<WeaponController>();
 		Assert.Equal("EXXPro", equipped.currentWeapon.name);
 		Assert.False(equipped.weaponStats.laserSight);
 		Assert.Null(equipped.laserRender);
@@ -268,12 +266,8 @@ public class PlayerTests : World {
 
 	[Fact]
 	public void AnAirborneKillWaitsForTheLanding() {
-		Scenes.Register();
 		// A gun without laser sight: Die leaves the absent laser alone.
-		Engine.RegisterScene(2, () => { Scenes.OfflineLevelScene(2); GameObject.Find("Saboteur").GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false; });
-		Engine.LoadScene(2);
-		Engine.Step(1 / 60f);
-		var p = GameObject.Find("Saboteur");
+		var p = Level(2, "Saboteur", NoLaserSight);
 		Assert.Null(p.GetComponent<WeaponController>().laserRender);
 		var status = p.GetComponent<StatusController>();
 		Input.SetAxis("Vertical", 1);
@@ -341,11 +335,7 @@ public class PlayerTests : World {
 
 	[Fact]
 	public void TheRocketLauncherAimsByLaserWhenTheGunHasNone() {
-		Scenes.Register();
-		Engine.RegisterScene(2, () => { Scenes.OfflineLevelScene(2); GameObject.Find("Saboteur").GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false; });
-		Engine.LoadScene(2);
-		Engine.Step(1 / 60f);
-		var weapons = GameObject.Find("Saboteur").GetComponent<WeaponController>();
+		var weapons = Level(2, "Saboteur", NoLaserSight).GetComponent<WeaponController>();
 		var low = new Vector3(-5.5f, 1.3f, 0);
 		AimAt(low, 10);
 		Press("Special", low);
@@ -365,16 +355,10 @@ public class PlayerTests : World {
 
 	[Fact]
 	public void SpecialModeWithNoLaserSightAtAll() {
-		Scenes.Register();
-		Engine.RegisterScene(2, () => {
-			Scenes.OfflineLevelScene(2);
-			var p = GameObject.Find("Saboteur");
-			p.GetComponent<WeaponController>().weaponsList[0].GetComponent<Weapon>().laserSight = false;
+		var weapons = Level(2, "Saboteur", p => {
+			NoLaserSight(p);
 			p.GetComponent<SpecialController>().specialWeapon.GetComponent<Weapon>().laserSight = false;
-		});
-		Engine.LoadScene(2);
-		Engine.Step(1 / 60f);
-		var weapons = GameObject.Find("Saboteur").GetComponent<WeaponController>();
+		}).GetComponent<WeaponController>();
 		var low = new Vector3(-5.5f, 1.3f, 0);
 		Press("Special", low);
 		AimAt(low, 10);
