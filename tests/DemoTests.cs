@@ -11,7 +11,7 @@ public class TurretWatcher : MonoBehaviour {
 	void ShotByTurret(TurretAI t) { heard.Add("shot by " + t.name); }
 }
 
-// Jobs 23-26: turret AI demo, line drawing demos, first-person walker, effects and helpers.
+// Turret AI demo, line drawing demos, first-person walker, effects and helpers.
 public class DemoTests : World {
 	public DemoTests() {
 		UPMessenger.messages.Clear();

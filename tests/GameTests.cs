@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The game's menus and offline level (jobs 1, 2, 9, 10, 11), played in the example's scenes.
+// The game's menus and offline level (main menu, level select, HUD and combos, level end, pause), played in the example's scenes.
 public class GameTests : World {
 	const float Frame = 1f / 60f;
 

@@ -9,7 +9,7 @@ public class TriggeredCounter : MonoBehaviour {
 	void Triggered() { count++; }
 }
 
-// Jobs 8, 12-15: rings and gates, turrets, orbs, hazards and movers, cameras.
+// Rings and gates, turrets, orbs, hazards and movers, cameras.
 public class LevelTests : World {
 	public LevelTests() {
 		Vector.lines.Clear();

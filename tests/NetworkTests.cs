@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 16-18: the hosted multiplayer scene (25) on the networking stand-in.
+// The hosted multiplayer scene (25) on the networking stand-in: host and spawn, authorization, sync.
 public class NetworkTests : World {
 	const float Frame = 1f / 60f;
 

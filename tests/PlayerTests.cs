@@ -10,7 +10,7 @@ public class PlayerProbe : MonoBehaviour {
 	public void OnHit(HitInfo hit) { got.Add("OnHit " + hit.damage); }
 }
 
-// The player's jobs in an offline level of the example (jobs 3-7): input through OfflineInput and the mouse.
+// The player in an offline level of the example: movement, aiming, shooting, damage and death, class specials, with input through OfflineInput and the mouse.
 public class PlayerTests : World {
 	// setUp changes the player as the scene builds it, before its scripts wake.
 	static GameObject Level(int scene, string player, System.Action<GameObject> setUp = null) {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The prototype scenes' scripts (jobs 19-22), built the way their scenes hold them.
+// The prototype scenes' scripts (lobby and spawn, platformer, weapons and enemy, grapples), built the way their scenes hold them.
 public class PrototypeTests : World {
 	static GameObject Child(GameObject parent, string name) {
 		var go = new GameObject(name);
