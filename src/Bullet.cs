@@ -28,13 +28,12 @@ public class Bullet : MonoBehaviour
     public virtual void LateUpdate()
     {
         int xzPlane = 0;
-        transform.position = transform.position = new Vector3(transform.position.x, transform.position.y, xzPlane);
+        transform.position = new Vector3(transform.position.x, transform.position.y, xzPlane);
     }
 
     public virtual void OnCollisionEnter(Collision collision)
     {
         ContactPoint contact = collision.contacts[0];
-        Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
         StartCoroutine_Auto(showSpark(contact));
         print(RuntimeServices.op_Addition("bullet hit 1 ", collision.collider.name));
         if ((collision.transform.tag == "DamageZone") 

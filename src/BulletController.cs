@@ -1,4 +1,3 @@
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using System;
 using System.Collections;
@@ -71,9 +70,9 @@ public class BulletController : MonoBehaviour
 
         if (gravityEnabled)
         {
-            float yyy = (transform.position.y - gravityStrength * Time.deltaTime);
+            float newY = (transform.position.y - gravityStrength * Time.deltaTime);
             transform.position
-                = new Vector3(transform.position.x, yyy, transform.position.z);
+                = new Vector3(transform.position.x, newY, transform.position.z);
         } 
         
         if (raycastForward)
@@ -98,8 +97,7 @@ public class BulletController : MonoBehaviour
 
     public virtual void LateUpdate()
     {
-        int xzPlane = 0;
-        transform.position = transform.position = new Vector3(transform.position.x, transform.position.y, xzPlane);
+        transform.position = new Vector3(transform.position.x, transform.position.y, 0);
     }
 
     public virtual void CheckCollision()
@@ -122,14 +120,14 @@ public class BulletController : MonoBehaviour
             Quaternion hitRot = Quaternion.FromToRotation(Vector3.up, hit.normal);
             if (!isRocket)
             {
-                GameObject sp = (GameObject) Instantiate(spark, hit.point, hitRot);
-                if (RuntimeServices.ToBool(sp.GetComponent(typeof (SparkController))))
-                    UnityRuntimeServices.Invoke(sp.GetComponent(typeof (SparkController)), "AddDeflection",
+                GameObject sparkObject = (GameObject) Instantiate(spark, hit.point, hitRot);
+                if (RuntimeServices.ToBool(sparkObject.GetComponent(typeof (SparkController))))
+                    UnityRuntimeServices.Invoke(sparkObject.GetComponent(typeof (SparkController)), "AddDeflection",
                                                 new object[] {bulletVelocity.x}, typeof (MonoBehaviour));
             }
             else
             {
-                GameObject exp = (GameObject) Instantiate(explosion, hit.point, hitRot);
+                Instantiate(explosion, hit.point, hitRot);
             }
             StartCoroutine_Auto(SelfDestruct());
             Debug.DrawRay(hit.point, new Vector3(0, -5, 0), Color.blue);
@@ -151,13 +149,13 @@ public class BulletController : MonoBehaviour
 
         if (!isRocket)
         {
-            GameObject sp = (GameObject) Instantiate(spark, contact.point, hitRot);
-            UnityRuntimeServices.Invoke(sp.GetComponent(typeof (SparkController)), "AddDeflection",
+            GameObject sparkObject = (GameObject) Instantiate(spark, contact.point, hitRot);
+            UnityRuntimeServices.Invoke(sparkObject.GetComponent(typeof (SparkController)), "AddDeflection",
                                         new object[] {bulletVelocity.x}, typeof (MonoBehaviour));
         }
         else
         {
-            GameObject exp = (GameObject) Instantiate(explosion, contact.point, hitRot);
+            Instantiate(explosion, contact.point, hitRot);
         }
 
         StartCoroutine_Auto(SelfDestruct());
@@ -176,7 +174,7 @@ public class BulletController : MonoBehaviour
     {
         transform.position = pos;
         transform.rotation = rot;
-        GameObject sp = (GameObject) Instantiate(isRocket ? explosion : spark, pos, rot);
+        Instantiate(isRocket ? explosion : spark, pos, rot);
         StartCoroutine_Auto(SelfDestruct());
     }
 

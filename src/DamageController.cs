@@ -22,7 +22,7 @@ public class DamageController : MonoBehaviour
     }
 
     public void OnHit(HitInfo hitInfo) {
-        MonoBehaviour.print((object) (this.transform.root.name + " was hit on the " + (object) this.colliderLocation + " and damaged: " + (object) hitInfo.damage));
+        MonoBehaviour.print(this.transform.root.name + " was hit on the " + this.colliderLocation + " and damaged: " + hitInfo.damage);
         // Head multiplies damage by 1.5 and legs by 0.7, truncated to int. So 10 becomes 15 or 7,
         // and 5 on the head becomes 7.
         if (this.colliderLocation == LocalizedDamage.Head) {

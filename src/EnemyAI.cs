@@ -98,17 +98,17 @@ public class EnemyAI : MonoBehaviour {
 			StartCoroutine(ShowTracer(playerTarget.transform.position));
 			
 			// Rotate 2D graphic accordingly
-			float get_z = charModel.eulerAngles.y;
+			float modelAngle = charModel.eulerAngles.y;
 			
 			if(playerTarget.transform.position.x > transform.position.x)
 			{
 				// The turn about z is the current y angle scaled by 7 × deltaTime; for example, y
 				// = 90 at 60 fps gives a turn of −10.5 degrees this frame.
-				charModel.Rotate(new Vector3(0,0,-get_z) * Time.deltaTime*7);
+				charModel.Rotate(new Vector3(0,0,-modelAngle) * Time.deltaTime*7);
 			}
 			else
 			{
-				charModel.Rotate(new Vector3(0, 0, 180-get_z) * Time.deltaTime*7);
+				charModel.Rotate(new Vector3(0, 0, 180-modelAngle) * Time.deltaTime*7);
 			}
 			
 			if(lineOfSight())
@@ -135,9 +135,9 @@ public class EnemyAI : MonoBehaviour {
 	// Physik bullet
 	void Shoot() {
 		// Add bullet to world
-		var bulletistance = (GameObject)Instantiate(bullet, gunAim.transform.position+gunAim.transform.forward, gunAim.transform.rotation);
-		Physics.IgnoreCollision(bulletistance.collider, transform.root.collider); // to avoid colliding with character model
-		Physics.IgnoreCollision(bulletistance.collider, (Collider)playerTarget.GetComponent(typeof(CharacterController))); // to avoid colliding with character model
+		var bulletInstance = (GameObject)Instantiate(bullet, gunAim.transform.position+gunAim.transform.forward, gunAim.transform.rotation);
+		Physics.IgnoreCollision(bulletInstance.collider, transform.root.collider); // to avoid colliding with character model
+		Physics.IgnoreCollision(bulletInstance.collider, (Collider)playerTarget.GetComponent(typeof(CharacterController))); // to avoid colliding with character model
 		
 		// displays muzzle flash
 		StartCoroutine(ShowMuzzleFlash());

@@ -10,12 +10,12 @@ public class SparkController : MonoBehaviour {
 	}
 	
 	public virtual void AddDeflection(float xDeflection) {
-		float clampedDeflection = (xDeflection * 0.05f);
+		float scaledDeflection = (xDeflection * 0.05f);
 		
 		
-		ParticleEmitter component = (ParticleEmitter)GetComponent(typeof(ParticleEmitter));
-		Vector3 localVelocity = component.localVelocity;
-		localVelocity.x = clampedDeflection;
-		component.localVelocity = localVelocity;
+		ParticleEmitter emitter = (ParticleEmitter)GetComponent(typeof(ParticleEmitter));
+		Vector3 localVelocity = emitter.localVelocity;
+		localVelocity.x = scaledDeflection;
+		emitter.localVelocity = localVelocity;
 	}
 }
