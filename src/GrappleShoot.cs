@@ -80,18 +80,18 @@ public class GrappleShoot : MonoBehaviour {
 			} else {
 				
 				//If the hook is fired but didn't hit anything
-				Vector3 originPos1 = gunAim.transform.position;
-				Vector3 shootDir1 = gunAim.transform.forward;
+				Vector3 ropeOrigin = gunAim.transform.position;
+				Vector3 ropeDirection = gunAim.transform.forward;
 				Vector3 mousePos = Input.mousePosition;
 				
 				
-				float tempdist = Vector3.Distance(transform.position, Camera.main.transform.position);
-				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, tempdist));
+				float cameraDistance = Vector3.Distance(transform.position, Camera.main.transform.position);
+				Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDistance));
 				
 				//2D
-				mouseScreenPos.z = 0;
-				Ray ropeRay = new Ray(originPos1, shootDir1);
-				ropeRender.SetPosition(0, originPos1);
+				mouseWorldPos.z = 0;
+				Ray ropeRay = new Ray(ropeOrigin, ropeDirection);
+				ropeRender.SetPosition(0, ropeOrigin);
 				ropeRender.SetPosition(1, ropeRay.GetPoint(ropeMaxCastDistance)); 	//Set the max cast distance for the hook
 				//Disable rope after a tenth of a second
 				yield return new WaitForSeconds(0.1f);

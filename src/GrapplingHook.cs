@@ -16,7 +16,7 @@ public class GrapplingHook : MonoBehaviour {
 
 	private bool grappleOn; //use this to do the forceMode
 	private SpringJoint grappleJoint; //use this for what grapple's its on.
-	private GameObject temphook;
+	private GameObject hookObject;
 	private GameObject chaserControl;
 	
 	private Rigidbody chaserRigid;
@@ -90,8 +90,8 @@ public class GrapplingHook : MonoBehaviour {
 	}
 	
 	public virtual void  FixedUpdate (){
-		if(!grappleOn){ if(temphook)
-			temphook.transform.position = transform.position;}
+		if(!grappleOn){ if(hookObject)
+			hookObject.transform.position = transform.position;}
 	}
 	
 	//This is the method that handles the grapple hook being on and off
@@ -109,9 +109,9 @@ public class GrapplingHook : MonoBehaviour {
 		
 		//Instantiate grappleHook prefab, and connect it to the player:
 		transform.position = (Vector3)args[0];
-		temphook = (GameObject)GameObject.Instantiate(grappleHook);
-		temphook.transform.position = (Vector3)args[1];
-		grappleJoint = (SpringJoint)temphook.GetComponent(typeof(SpringJoint));
+		hookObject = (GameObject)GameObject.Instantiate(grappleHook);
+		hookObject.transform.position = (Vector3)args[1];
+		grappleJoint = (SpringJoint)hookObject.GetComponent(typeof(SpringJoint));
 		grappleJoint.connectedBody = chaserRigid; 	//grappleJoint connected to Chaser;
 		grappleJoint.spring = 1;
 		grappleJoint.damper = 0.2f;
@@ -148,10 +148,10 @@ public class GrapplingHook : MonoBehaviour {
 				ropeRender.SetPosition(1, hit.point);//Draw rope between the gun and the point hit
 				
 				//Add the hook after shooting the grapple, not using SendMessage.
-				temphook = (GameObject)GameObject.Instantiate(grappleHook); 	//Instantiate a grapplehook prefab
+				hookObject = (GameObject)GameObject.Instantiate(grappleHook); 	//Instantiate a grapplehook prefab
 				//Set the endpoints of the grapplehook and chaser:
-				temphook.transform.position = hit.point;
-				grappleJoint = (SpringJoint)temphook.GetComponent(typeof(SpringJoint));
+				hookObject.transform.position = hit.point;
+				grappleJoint = (SpringJoint)hookObject.GetComponent(typeof(SpringJoint));
 				grappleJoint.connectedBody = chaserRigid; 	//grappleJoint connected to Chaser; 			
 				grappleJoint.spring = 1;
 				grappleJoint.damper = 0.2f;
@@ -162,18 +162,18 @@ public class GrapplingHook : MonoBehaviour {
 			} else {
 				
 				//If the hook is fired but didn't hit anything			
-				Vector3 originPos1 = gunAim.transform.position; 	//Need this for the ropeRay's origin
-				Vector3 shootDir1 = gunAim.transform.forward; 	//Shooting forward from the gun mesh
+				Vector3 ropeOrigin = gunAim.transform.position; 	//Need this for the ropeRay's origin
+				Vector3 ropeDirection = gunAim.transform.forward; 	//Shooting forward from the gun mesh
 				
 				Vector3 mousePos = Input.mousePosition;
 				
-				float tempdist = Vector3.Distance(transform.position, Camera.main.transform.position);
-				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, tempdist));
+				float cameraDistance = Vector3.Distance(transform.position, Camera.main.transform.position);
+				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDistance));
 				
 				//2D
 				mouseScreenPos.z = 0;
-				Ray ropeRay = new Ray(originPos1, shootDir1);
-				ropeRender.SetPosition(0, originPos1);
+				Ray ropeRay = new Ray(ropeOrigin, ropeDirection);
+				ropeRender.SetPosition(0, ropeOrigin);
 				ropeRender.SetPosition(1, ropeRay.GetPoint(15)); 	//Set the max cast distance for the hook
 			
 				//Disable rope after a tenth of a second
@@ -194,19 +194,19 @@ public class GrapplingHook : MonoBehaviour {
 		chaserRigid.isKinematic = true;
 		grappleOn = false;
 		ropeRender.enabled = false;
-		Destroy(temphook);
+		Destroy(hookObject);
 		
 		//Also don't show hook render
-		Renderer[] renderer = gameObject.GetComponentsInChildren<Renderer>(true);
-		foreach (Renderer ua in renderer){ 
-			ua.enabled = false;
+		Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer>(true);
+		foreach (Renderer hookRenderer in renderers){ 
+			hookRenderer.enabled = false;
 		}
 		
 		//Bring back the Chaser, show the renderers
 		chaserControl.active = true;
-		renderer = chaserControl.GetComponentsInChildren<Renderer>(true);
-		foreach (Renderer ub in renderer){ 
-			ub.enabled = true;
+		renderers = chaserControl.GetComponentsInChildren<Renderer>(true);
+		foreach (Renderer chaserRenderer in renderers){ 
+			chaserRenderer.enabled = true;
 		}
 		
 		chaserControl.SendMessage("GrappleOff", transform.position);

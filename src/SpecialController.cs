@@ -683,8 +683,8 @@ public class SpecialController : MonoBehaviour
             {
                 if (hit.point.y > attachedHook.position.y)
                 {
-                    var tempNormal = hit.normal;
-                    if ((tempNormal.x > 0.1f) || (tempNormal.x < -0.1f))
+                    var hitNormal = hit.normal;
+                    if ((hitNormal.x > 0.1f) || (hitNormal.x < -0.1f))
                     {
                         sideGrapple = true;
                         print("side grapple is true");
