@@ -3,12 +3,7 @@
  * it is drawn in 3D and always visible.
  */
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
-using UnityScript.Lang;
 
 [Serializable]
 public class BasicVectorShapes : MonoBehaviour

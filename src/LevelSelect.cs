@@ -6,12 +6,7 @@
  * progress of 3 shows Levels 1 to 3.
  */
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
-using UnityScript.Lang;
 
 [Serializable]
 public class LevelSelect : MonoBehaviour

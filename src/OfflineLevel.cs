@@ -188,7 +188,7 @@ public class OfflineLevel : MonoBehaviour {
 				GameObject.Find("ring").GetComponent<TextMesh>().text = ringScore + " Ring Bonus";
 			}
 			if (levelType == LevelType.Traceur) {
-				int currentHealth = (int)offlinePlayer.GetComponent<StatusController>().healthPoints;
+				int currentHealth = offlinePlayer.GetComponent<StatusController>().healthPoints;
 				if (currentHealth < 100) {
 					GameObject.Find("ring").GetComponent<TextMesh>().text = (100 - currentHealth) + "% HP penalty";
 				} else {

@@ -7,12 +7,8 @@
  */
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]
@@ -63,7 +59,7 @@ public class OrbController : MonoBehaviour
 		SendMessageUpwards("Triggered", SendMessageOptions.DontRequireReceiver);
 		audio.PlayOneShot(orbExplodeSnd);
 		RuntimeServices.SetProperty(GetComponent(typeof(VisibilityControlAlways)), "enabled", false);
-		ParticleEmitter tempExplosion = (ParticleEmitter)Instantiate(orbExplode, transform.position, transform.rotation);
+		Instantiate(orbExplode, transform.position, transform.rotation);
 		Destroy(GetComponent(typeof(SphereCollider)));
 		Destroy(GetComponent(typeof(MeshRenderer)));
 		yield return new WaitForSeconds(1f);

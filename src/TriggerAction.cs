@@ -33,8 +33,8 @@ public class TriggerAction : MonoBehaviour
 		if ((triggeredAction == TriggeredActions.Timer) && (isTriggered) && (!paused))
 		{
 			// Rounds to hundredths, so 3.14159 s shows as 3.14.
-			float elapsedTime = ((float)Math.Round((double)(Time.time - startTime), 2));
-			GetComponent<TextMesh>().text = elapsedTime + string.Empty;
+			float roundedTime = ((float)Math.Round((double)(Time.time - startTime), 2));
+			GetComponent<TextMesh>().text = roundedTime + string.Empty;
 		}
 		if ((triggeredAction == TriggeredActions.NextLevel) && (isTriggered))
 		{

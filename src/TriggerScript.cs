@@ -7,7 +7,6 @@
  * isActive guards every path except OnDeathTrigger.
  */
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 using Boo.Lang.Runtime;
@@ -45,10 +44,9 @@ public class TriggerScript : MonoBehaviour
 			if (triggerAction == TriggerActions.TriggerObject)
 			{
 				int i = 0;
-				Transform[] aplTriggertarg0 = triggerObjects;
-				for (int len = aplTriggertarg0.Length; i < len; i++)
+				for (int len = triggerObjects.Length; i < len; i++)
 				{
-					Transform triggertarg = aplTriggertarg0[i];
+					Transform triggertarg = triggerObjects[i];
 					triggertarg.SendMessage("Triggered");
 				}
 			}
@@ -58,10 +56,9 @@ public class TriggerScript : MonoBehaviour
 				{
 					MyTrigger();
 					int j = 0;
-					Transform[] aplTriggertarg1 = triggerObjects;
-					for (int len = aplTriggertarg1.Length; j < len; j++)
+					for (int len = triggerObjects.Length; j < len; j++)
 					{
-						Transform triggertarg = aplTriggertarg1[j];
+						Transform triggertarg = triggerObjects[j];
 						triggertarg.SendMessage("Triggered");
 					}
 				}
@@ -97,10 +94,9 @@ public class TriggerScript : MonoBehaviour
 			if (triggerAction == TriggerActions.TriggerObject)
 			{
 				int i = 0;
-				Transform[] aplTriggertarg2 = triggerObjects;
-				for (int len = aplTriggertarg2.Length; i < len; i++)
+				for (int len = triggerObjects.Length; i < len; i++)
 				{
-					Transform triggertarg = aplTriggertarg2[i];
+					Transform triggertarg = triggerObjects[i];
 					triggertarg.SendMessage("Triggered");
 				}
 			}
@@ -111,10 +107,9 @@ public class TriggerScript : MonoBehaviour
 				if (triggerAction == TriggerActions.TriggerObjectSelf)
 				{
 					int j = 0;
-					Transform[] aplTriggertarg3 = triggerObjects;
-					for (int len = aplTriggertarg3.Length; j < len; j++)
+					for (int len = triggerObjects.Length; j < len; j++)
 					{
-						Transform triggertarg = aplTriggertarg3[j];
+						Transform triggertarg = triggerObjects[j];
 						triggertarg.SendMessage("Triggered");
 					}
 					MyTrigger();
@@ -137,10 +132,9 @@ public class TriggerScript : MonoBehaviour
 			if (triggerAction == TriggerActions.TriggerObject)
 			{
 				int i = 0;
-				Transform[] aplTriggertarg4 = triggerObjects;
-				for (int len = aplTriggertarg4.Length; i < len; i++)
+				for (int len = triggerObjects.Length; i < len; i++)
 				{
-					Transform triggertarg = aplTriggertarg4[i];
+					Transform triggertarg = triggerObjects[i];
 					triggertarg.SendMessage("Triggered");
 				}
 			}
@@ -150,10 +144,9 @@ public class TriggerScript : MonoBehaviour
 				{
 					MyTrigger();
 					int j = 0;
-					Transform[] aplTriggertarg5 = triggerObjects;
-					for (int len = aplTriggertarg5.Length; j < len; j++)
+					for (int len = triggerObjects.Length; j < len; j++)
 					{
-						Transform triggertarg = aplTriggertarg5[j];
+						Transform triggertarg = triggerObjects[j];
 						triggertarg.SendMessage("Triggered");
 					}
 				}
@@ -172,10 +165,9 @@ public class TriggerScript : MonoBehaviour
 		if (triggerAction == TriggerActions.TriggerObject)
 		{
 			int i = 0;
-			Transform[] aplTriggertarg6 = triggerObjects;
-			for (int len = aplTriggertarg6.Length; i < len; i++)
+			for (int len = triggerObjects.Length; i < len; i++)
 			{
-				Transform triggertarg = aplTriggertarg6[i];
+				Transform triggertarg = triggerObjects[i];
 				triggertarg.SendMessage("Triggered");
 			}
 		}
@@ -185,10 +177,9 @@ public class TriggerScript : MonoBehaviour
 			{
 				MyTrigger();
 				int j = 0;
-				Transform[] aplTriggertarg7 = triggerObjects;
-				for (int len = aplTriggertarg7.Length; j < len; j++)
+				for (int len = triggerObjects.Length; j < len; j++)
 				{
-					Transform triggertarg = aplTriggertarg7[j];
+					Transform triggertarg = triggerObjects[j];
 					triggertarg.SendMessage("Triggered");
 				}
 			}
@@ -211,15 +202,15 @@ public class TriggerScript : MonoBehaviour
 		audiosource.Play();
 		// Float division rounded up: accuracyBonus 5 with accuracy 2 gives 2.5, so 3 points;
 		// accuracy is whatever the last TriggerFront stored, 1 if none (the player).
-		int extscore = Mathf.CeilToInt(accuracyBonus / accuracy);
-		int pts = RuntimeServices.UnboxInt32(UnityRuntimeServices.Invoke(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)),"AddScore",new object[] {(object) extscore},typeof(MonoBehaviour)));
+		int baseScore = Mathf.CeilToInt(accuracyBonus / accuracy);
+		int awardedScore = RuntimeServices.UnboxInt32(UnityRuntimeServices.Invoke(GameObject.Find("OfflineLevelControl").GetComponent(typeof(OfflineLevel)),"AddScore",new object[] {(object) baseScore},typeof(MonoBehaviour)));
 		iTween.RotateAdd(gameObject, iTween.Hash(@"amount", new Vector3(0, 360, 0), "time", 1));
 		// The shrink ends after 0.5 s and DestroyObject then removes the object, before the
 		// one-second spin above can finish.
 		iTween.ScaleTo(gameObject, iTween.Hash(@"scale", new Vector3(0, 0, 0), "time", 0.5f, "easetype", "bounce", "oncomplete", "DestroyObject"));
 		// Shows the score that AddScore returned, through SpawnScore on this object if a component
 		// has it.
-		SendMessage(@"SpawnScore", pts, SendMessageOptions.DontRequireReceiver);
+		SendMessage(@"SpawnScore", awardedScore, SendMessageOptions.DontRequireReceiver);
 	}
 	public virtual void  DestroyObject (){ Destroy(gameObject); }
 	public virtual void  Triggered (){
