@@ -4,8 +4,8 @@ using UnityEngine;
 [Serializable]
 public class PlayerLocal : MonoBehaviour
 {
-	private Vector3 p;
-	private Quaternion r;
+	private Vector3 position;
+	private Quaternion rotation;
 	private int m;
 
 	public virtual void Start()
@@ -15,11 +15,11 @@ public class PlayerLocal : MonoBehaviour
 
 	public virtual void OnSerializeNetworkView(BitStream stream)
 	{
-		p = rigidbody.position;
-		r = rigidbody.rotation;
+		position = rigidbody.position;
+		rotation = rigidbody.rotation;
 		m = 0;
-		stream.Serialize(ref p);
-		stream.Serialize(ref r);
+		stream.Serialize(ref position);
+		stream.Serialize(ref rotation);
 		stream.Serialize(ref m);
 	}
 

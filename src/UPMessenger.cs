@@ -35,7 +35,7 @@ public class UPMessenger
         else
         {
             object messageList = messages[message];
-            bool sucess = false;
+            bool success = false;
             for (
                 int i = 0;
                 RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", i, UnityRuntimeServices.GetProperty(messageList, "Count")));
@@ -49,12 +49,12 @@ public class UPMessenger
                     UnityRuntimeServices.Invoke(messages[message], "Remove",
                                                 new object[] { RuntimeServices.GetSlice(messageList, "", new object[] { i }) },
                                                 typeof(MonoBehaviour));
-                    sucess = true;
+                    success = true;
                     i = i - 1;
                 }
             }
 
-            if (!sucess)
+            if (!success)
             {
                 Debug.Log("Message does not contain a matching Listener");
             }
