@@ -87,9 +87,9 @@ public class CharacterControl : MonoBehaviour {
         movement.speed = 0;
         // The model child is named after this object plus "Model"; its material's texture is
         // swapped between the stand and crouch images.
-        Transform newMat = transform.Find(transform.name + "Model");
-        statusMat = (Material)newMat.renderer.material;
-        charType = (string)transform.name;
+        Transform model = transform.Find(transform.name + "Model");
+        statusMat = model.renderer.material;
+        charType = transform.name;
         charModel = transform.Find(charType + "Model");
         walkSpeed = movement.walkSpeed;
         // Crouch speed is 1.5 below walk speed, so walkSpeed 3 gives 1.5; the run check also uses
@@ -249,7 +249,7 @@ public class CharacterControl : MonoBehaviour {
                     // Air control pushes along the sign of the input, scaled by
                     // inAirControlAcceleration and staticJumpVelocity; Update clears inAirVelocity
                     // on landing.
-                    movement.inAirVelocity += new Vector3(Mathf.Sign(h), 0, 0) * Time.deltaTime * movement.inAirControlAcceleration * (float)movement.staticJumpVelocity;
+                    movement.inAirVelocity += new Vector3(Mathf.Sign(h), 0, 0) * Time.deltaTime * movement.inAirControlAcceleration * movement.staticJumpVelocity;
                 }
             }
         }
@@ -465,13 +465,6 @@ public class CharacterControl : MonoBehaviour {
         this.grapplePoint = grapplePoint;
 
         ropeLength = Vector3.Distance(transform.position, grapplePoint);
-
-        float x = transform.position.x - grapplePoint.x;
-        float y = transform.position.y - grapplePoint.y;
-
-        float angle = Mathf.Rad2Deg * Mathf.Atan2(y,x) + 360;
-
-        float finalAngle = 270 + Mathf.Abs((angle - 270));
     }
     
     public virtual void GrappleOff() {

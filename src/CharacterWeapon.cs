@@ -28,9 +28,8 @@ public class CharacterWeapon : MonoBehaviour
     private bool forcefieldOn;
 
     public CharacterWeapon() {
-        float num = 5f;
         this.userInput = true;
-        this.specialCooldown = (int) num;
+        this.specialCooldown = 5;
     }
 
     public void Start() {
@@ -65,7 +64,7 @@ public class CharacterWeapon : MonoBehaviour
         this.mouseScreenPos.z = 0;
         this.gunAim.transform.LookAt(this.mouseScreenPos, new Vector3(0, 0, 1));
         float y = this.charModel.eulerAngles.y;
-        if ((double) this.mouseScreenPos.x > (double) this.transform.position.x) {
+        if (this.mouseScreenPos.x > this.transform.position.x) {
             // Each frame turns by 6 × deltaTime of the gap toward 0 or 180 degrees. At 60 fps that
             // is about a tenth of the gap.
             this.charModel.Rotate(new Vector3(0.0f, 0.0f, -y) * Time.deltaTime * 6.0f);
@@ -77,15 +76,15 @@ public class CharacterWeapon : MonoBehaviour
     public void Shoot() {
         // The bullet spawns one unit ahead along the aim, and IgnoreCollision keeps it from
         // hitting the shooter's own collider.
-        GameObject obj = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.bullet, this.gunAim.transform.position + this.gunAim.transform.forward, this.gunAim.transform.rotation);
-        Physics.IgnoreCollision((Collider) obj.collider, (Collider) this.collider);
-        this.StartCoroutine((IEnumerator) this.ShowMuzzleFlash());
+        GameObject shot = (GameObject) UnityEngine.Object.Instantiate(this.bullet, this.gunAim.transform.position + this.gunAim.transform.forward, this.gunAim.transform.rotation);
+        Physics.IgnoreCollision(shot.collider, this.collider);
+        this.StartCoroutine(this.ShowMuzzleFlash());
         this.audiosource.PlayOneShot(this.gunshot);
     }
 
     public IEnumerator ShowMuzzleFlash() {
         this.muzzleFlash.gameObject.SetActiveRecursively(true);
-        yield return (object) new WaitForSeconds(0.05f);
+        yield return new WaitForSeconds(0.05f);
         this.muzzleFlash.gameObject.SetActiveRecursively(false);
     }
 }

@@ -38,7 +38,6 @@ public class GrappleControl : MonoBehaviour{
 		rayRender.material = ropeMaterial;
 		
 		audiosource = audio;
-		Camera camera = Camera.main;
 		grappleOn = false;
 		movement = GetMember(GameObject.Find("Chaser").GetComponent("CharacterControl"), "movement");
 		jump = GetMember(GameObject.Find("Chaser").GetComponent("CharacterControl"), "jump");
@@ -166,8 +165,8 @@ public class GrappleControl : MonoBehaviour{
 			}//If the hook is fired but didn't hit anything, 
 			else {
 				Vector3 mousePos = Input.mousePosition;
-				float tempdist = Vector3.Distance(transform.position, Camera.main.transform.position);
-				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, tempdist));
+				float cameraDist = Vector3.Distance(transform.position, Camera.main.transform.position);
+				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDist));
 				
 				mouseScreenPos.z = 0;
 				Ray ropeRay = new Ray(originPos, shootDir);

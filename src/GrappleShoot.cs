@@ -85,11 +85,11 @@ public class GrappleShoot : MonoBehaviour {
 				Vector3 mousePos = Input.mousePosition;
 				
 				
-				float cameraDistance = Vector3.Distance(transform.position, Camera.main.transform.position);
-				Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDistance));
+				float cameraDist = Vector3.Distance(transform.position, Camera.main.transform.position);
+				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDist));
 				
 				//2D
-				mouseWorldPos.z = 0;
+				mouseScreenPos.z = 0;
 				Ray ropeRay = new Ray(ropeOrigin, ropeDirection);
 				ropeRender.SetPosition(0, ropeOrigin);
 				ropeRender.SetPosition(1, ropeRay.GetPoint(ropeMaxCastDistance)); 	//Set the max cast distance for the hook

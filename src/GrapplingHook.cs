@@ -167,8 +167,8 @@ public class GrapplingHook : MonoBehaviour {
 				
 				Vector3 mousePos = Input.mousePosition;
 				
-				float cameraDistance = Vector3.Distance(transform.position, Camera.main.transform.position);
-				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDistance));
+				float cameraDist = Vector3.Distance(transform.position, Camera.main.transform.position);
+				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDist));
 				
 				//2D
 				mouseScreenPos.z = 0;

@@ -95,12 +95,12 @@ public class Ninjarope : MonoBehaviour
 	
 	public void ShootHook()
 	{	
-		Vector3 pos = Input.mousePosition;
+		Vector3 mousePos = Input.mousePosition;
 		
 		float dist = (Vector3.Distance(transform.position, Camera.main.transform.position));
 		
 		// Mouse position on screen when clicking to fire the hook
-		Vector3 point = Camera.main.ScreenToWorldPoint(new Vector3(pos.x,pos.y,dist));
+		Vector3 point = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x,mousePos.y,dist));
 		
 		point.z = 0;
 	
@@ -109,10 +109,10 @@ public class Ninjarope : MonoBehaviour
 		
 		layerMask = ~layerMask;
 		
-		Vector3 tempVector3 =  point - transform.position;
-		tempVector3.Normalize();
+		Vector3 shootDir =  point - transform.position;
+		shootDir.Normalize();
 		
-		Ray ourRay = new Ray (transform.position, tempVector3);
+		Ray ourRay = new Ray (transform.position, shootDir);
 
 		// RayCast using a layerMask to ignore the player
 		RaycastHit hit;
@@ -189,7 +189,7 @@ public class Ninjarope : MonoBehaviour
 	
 	public float ComputeVelocity(float vel,float acc,float drg,float maxVel)
 	{
-		float r;
+		float dragStep;
 		
 		//Acceleration computing
 		if (acc != 0)
@@ -197,11 +197,11 @@ public class Ninjarope : MonoBehaviour
 		//Drag computing
 		else if (drg != 0)
 		{
-			r = drg * Time.deltaTime;
-			if (vel - r > 0)
-				vel -= r;
-			else if (vel + r < 0)
-				vel += r;
+			dragStep = drg * Time.deltaTime;
+			if (vel - dragStep > 0)
+				vel -= dragStep;
+			else if (vel + dragStep < 0)
+				vel += dragStep;
 			else
 				vel = 0;
 		}

@@ -146,8 +146,8 @@ public class grapple : MonoBehaviour
 				
 			} else {
 				Vector3 mousePos = Input.mousePosition;
-				float tempdist = Vector3.Distance(transform.position, Camera.main.transform.position);
-				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, tempdist));
+				float cameraDist = Vector3.Distance(transform.position, Camera.main.transform.position);
+				Vector3 mouseScreenPos = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cameraDist));
 				mouseScreenPos.z = 0;
 			
 				Ray ropeRay = new Ray(originPos, shootDir);

@@ -1,7 +1,5 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class hockeypuck : MonoBehaviour
@@ -40,39 +38,32 @@ public class hockeypuck : MonoBehaviour
         print(hitInfo.transform.name);
         transform.position = hitInfo.point;
         if (hitInfo.transform.name == "ICE")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x, transform.position.y + unionOfBounds.y,
-                                               transform.position.z);
+            transform.position = new Vector3(transform.position.x, transform.position.y + unionOfBounds.y,
+                                             transform.position.z);
 
         if (hitInfo.transform.name == "SIDEBOARD+X")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x - unionOfBounds.y, transform.position.y,
-                                               transform.position.z);
+            transform.position = new Vector3(transform.position.x - unionOfBounds.y, transform.position.y,
+                                             transform.position.z);
 
         if (hitInfo.transform.name == "SIDEBOARD-X")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x + unionOfBounds.y, transform.position.y,
-                                               transform.position.z);
+            transform.position = new Vector3(transform.position.x + unionOfBounds.y, transform.position.y,
+                                             transform.position.z);
 
         if (hitInfo.transform.name == "CORNERBOARD-X+Z")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x + unionOfBounds.y, transform.position.y,
-                                               transform.position.z);
+            transform.position = new Vector3(transform.position.x + unionOfBounds.y, transform.position.y,
+                                             transform.position.z);
 
         if (hitInfo.transform.name == "CORNERBOARD+X+Z")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x, transform.position.y,
-                                               transform.position.z - unionOfBounds.y);
+            transform.position = new Vector3(transform.position.x, transform.position.y,
+                                             transform.position.z - unionOfBounds.y);
 
         if (hitInfo.transform.name == "CORNERBOARD+X-Z")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x - unionOfBounds.y, transform.position.y,
-                                               transform.position.z);
+            transform.position = new Vector3(transform.position.x - unionOfBounds.y, transform.position.y,
+                                             transform.position.z);
 
         if (hitInfo.transform.name == "CORNERBOARD-X-Z")
-            transform.position = transform.position
-                                 = new Vector3(transform.position.x + unionOfBounds.y, transform.position.y,
-                                               transform.position.z);
+            transform.position = new Vector3(transform.position.x + unionOfBounds.y, transform.position.y,
+                                             transform.position.z);
     }
 
     public virtual void LateUpdate()
