@@ -34,23 +34,23 @@ public class NetworkInterpolation : MonoBehaviour
 		}
 		else
 		{
-			float f = (float)(Network.time - interpolationPeriod);
-			if (stateCount > 0 && !(bufferedStates[0].timeStamp <= f))
+			float interpolationTime = (float)(Network.time - interpolationPeriod);
+			if (stateCount > 0 && !(bufferedStates[0].timeStamp <= interpolationTime))
 			{
 				for (int i = 0; i < stateCount; i++)
 				{
-					if (bufferedStates[i].timeStamp <= f || i == stateCount - 1)
+					if (bufferedStates[i].timeStamp <= interpolationTime || i == stateCount - 1)
 					{
-						NetworkState networkState = bufferedStates[i];
-						NetworkState networkState2 = bufferedStates[Mathf.Max(i - 1, 0)];
-						float f2 = networkState2.timeStamp - networkState.timeStamp;
-						float f3 = 0;
-						if (!(f2 <= 0.0001f))
+						NetworkState olderState = bufferedStates[i];
+						NetworkState newerState = bufferedStates[Mathf.Max(i - 1, 0)];
+						float length = newerState.timeStamp - olderState.timeStamp;
+						float t = 0;
+						if (!(length <= 0.0001f))
 						{
-							f3 = (f - networkState.timeStamp) / f2;
+							t = (interpolationTime - olderState.timeStamp) / length;
 						}
-						transform.position = Vector3.Lerp(networkState.pos, networkState2.pos, f3);
-						transform.rotation = Quaternion.Slerp(networkState.rot, networkState2.rot, f3);
+						transform.position = Vector3.Lerp(olderState.pos, newerState.pos, t);
+						transform.rotation = Quaternion.Slerp(olderState.rot, newerState.rot, t);
 						break;
 					}
 				}

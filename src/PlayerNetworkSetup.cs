@@ -19,16 +19,16 @@ public class PlayerNetworkSetup : MonoBehaviour
 		statusController.online = true;
 		if (newPlayer == Network.player)
 		{
-			int num = global::UnityScript.Lang.UnityBuiltins.parseInt(newPlayer + string.Empty);
+			int playerId = global::UnityScript.Lang.UnityBuiltins.parseInt(newPlayer + string.Empty);
 			Camera.main.SendMessage("CameraLock", transform);
-			statusController.myID = num;
+			statusController.myID = playerId;
 			statusController.playerClass = characterClass;
-			GameObject gameObject = GameObject.Find("LevelControl");
-			Boo.Lang.Runtime.RuntimeServices.SetProperty(gameObject.GetComponent(typeof(LevelController)), "player_status", GetComponent(typeof(StatusController)));
-			gameObject.SendMessage("SetLocalPlayer", transform);
+			GameObject levelControl = GameObject.Find("LevelControl");
+			Boo.Lang.Runtime.RuntimeServices.SetProperty(levelControl.GetComponent(typeof(LevelController)), "player_status", GetComponent(typeof(StatusController)));
+			levelControl.SendMessage("SetLocalPlayer", transform);
 			if (Network.isServer)
 			{
-				gameObject.networkView.RPC("BroadcastAuthorization", RPCMode.AllBuffered, new object[] { num, characterClass });
+				levelControl.networkView.RPC("BroadcastAuthorization", RPCMode.AllBuffered, new object[] { playerId, characterClass });
 				statusController.authorized = true;
 			}
 			else

@@ -66,11 +66,11 @@ public void SpawnPlayer(string characterClass, NetworkPlayer newPlayer){
 		
 		// The loop breaks right after Remove, so the foreach never steps over the changed
 		// ArrayList.
-		foreach(PlayerNetworkSetup p in playerScripts){
-			if(player == p.owner){
-				Network.RemoveRPCs(p.gameObject.networkView.viewID);
-				Network.Destroy(p.gameObject);
-				playerScripts.Remove(p);
+		foreach(PlayerNetworkSetup playerScript in playerScripts){
+			if(player == playerScript.owner){
+				Network.RemoveRPCs(playerScript.gameObject.networkView.viewID);
+				Network.Destroy(playerScript.gameObject);
+				playerScripts.Remove(playerScript);
 				break;
 				
 			}

@@ -43,9 +43,9 @@ public void OnPlayerDisconnected(NetworkPlayer player) {
 
 public void selectedChar(GameObject target){
 
-	GameObject[] players = GameObject.FindGameObjectsWithTag("Enemy");
+	GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 	// Every object tagged "Enemy" gets a selectChar message with the new character.
-	foreach (GameObject ua in players) ua.SendMessage("selectChar", target);
+	foreach (GameObject enemy in enemies) enemy.SendMessage("selectChar", target);
 }
 
 [RPC]
