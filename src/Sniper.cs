@@ -66,9 +66,9 @@ public class Sniper : MonoBehaviour
 		int layerMask = 1 << 8;
 		layerMask = ~layerMask;
 		
-		Vector3 point = gunAim.transform.forward;
+		Vector3 direction = gunAim.transform.forward;
 		
-		Ray ray = new Ray(gunAim.transform.position,point);
+		Ray ray = new Ray(gunAim.transform.position,direction);
 		
 		RaycastHit hit;
 		

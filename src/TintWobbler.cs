@@ -25,9 +25,9 @@ public class TintWobbler : MonoBehaviour
         if (Time.time - timeStart > frequency)
         {
             float newAlpha = UnityEngine.Random.Range(wobbleRange.x, wobbleRange.y);
-            Color aaa = renderer.material.GetColor("_TintColor");
-            aaa.a = newAlpha;
-            renderer.material.SetColor("_TintColor", aaa);
+            Color tintColor = renderer.material.GetColor("_TintColor");
+            tintColor.a = newAlpha;
+            renderer.material.SetColor("_TintColor", tintColor);
 
             timeStart = Time.time;
         }

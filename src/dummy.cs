@@ -142,18 +142,18 @@ public class TurretController : UnityEngine.MonoBehaviour {
                     }
                 }      else {
                     //make sure the current target is still in the area
-                    int layerMask2 = 1 << 10;
+                    int layerMask = 1 << 10;
                     // A held target is searched for again each frame so it is dropped once it
                     // leaves engageRange.
-                    UnityEngine.Collider[] colliders2 = UnityEngine.Physics.OverlapSphere(transform.position, engageRange, layerMask2);
-                    if (  UnityScript.Lang.Extensions.get_length(colliders2) < 1){
+                    UnityEngine.Collider[] colliders = UnityEngine.Physics.OverlapSphere(transform.position, engageRange, layerMask);
+                    if (  UnityScript.Lang.Extensions.get_length(colliders) < 1){
                         playerTarget = null;
                     }       else {
                         //the player target doesn't equal any of the collider names?
                         bool matchFound = false;
                         // The match is by GameObject name, so another collider in range with the
                         // same name also keeps the target.
-                        foreach (UnityEngine.Collider targetsInRange2 in colliders2) if (targetsInRange2.name == playerTarget.name) matchFound = true;
+                        foreach (UnityEngine.Collider targetsInRange in colliders) if (targetsInRange.name == playerTarget.name) matchFound = true;
                         if (matchFound == false) playerTarget = null;
                     }
                 }
@@ -227,7 +227,7 @@ public class TurretController : UnityEngine.MonoBehaviour {
             shotBullet.SetDirection(weaponAttach.forward);
             // This needs a CapsuleCollider on the projectile and a CharacterController on the
             // current target.
-            UnityEngine.Physics.IgnoreCollision((UnityEngine.Collider) ((UnityEngine.Collider)UnityScript.Lang.UnityRuntimeServices.Invoke(shot, "GetComponent", new object[]{typeof(UnityEngine.CapsuleCollider)}, typeof(UnityEngine.MonoBehaviour))), (UnityEngine.Collider) this.playerTarget.GetComponent(typeof(UnityEngine.CharacterController)));
+            UnityEngine.Physics.IgnoreCollision((UnityEngine.Collider)UnityScript.Lang.UnityRuntimeServices.Invoke(shot, "GetComponent", new object[]{typeof(UnityEngine.CapsuleCollider)}, typeof(UnityEngine.MonoBehaviour)), (UnityEngine.Collider) this.playerTarget.GetComponent(typeof(UnityEngine.CharacterController)));
         }
         // Non-projectile weapons reach this point too, so a shot from them only plays sound and
         // uses ammo here.
@@ -239,7 +239,7 @@ public class TurretController : UnityEngine.MonoBehaviour {
     public virtual System.Collections.IEnumerator  Reload (){
         audio.PlayOneShot(reloadAudio, 0.5f);
         reloading = true;
-        yield return (UnityEngine.WaitForSeconds) new UnityEngine.WaitForSeconds(weaponStats.reloadTime);
+        yield return new UnityEngine.WaitForSeconds(weaponStats.reloadTime);
         // For example, with reloadTime 1.5 and magazineSize 6, clipCount stays 0 for 1.5 seconds
         // and then returns to 6.
         if (weaponStats.magazineSize > 0) clipCount = weaponStats.magazineSize;
@@ -264,21 +264,21 @@ public class TurretController : UnityEngine.MonoBehaviour {
                 // isDead stops Update, so a dying turret neither aims nor fires.
                 isDead = true;
                 SendMessage("SendScore", UnityEngine.SendMessageOptions.DontRequireReceiver);
-                UnityEngine.Object.Instantiate((UnityEngine.Object) explosion, transform.position, transform.rotation);
+                UnityEngine.Object.Instantiate(explosion, transform.position, transform.rotation);
                 audio.PlayOneShot(dieAudio);
                 // Only the turret holder is removed at once; the root object, with its audio
                 // source, stays for one more second before it is destroyed.
-                UnityEngine.Object.Destroy((UnityEngine.Object) this.turretHolder.gameObject);     //destroy the turret object
+                UnityEngine.Object.Destroy(this.turretHolder.gameObject);     //destroy the turret object
                 //if an air based turret, turn off the character controller so it can drop to the ground
-                if (turretType == TurretTypes.Air) UnityEngine.Object.Destroy((UnityEngine.Object) this.GetComponent(typeof(UnityEngine.CharacterController)));
-                yield return (UnityEngine.WaitForSeconds) new UnityEngine.WaitForSeconds(1);
-                UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+                if (turretType == TurretTypes.Air) UnityEngine.Object.Destroy(this.GetComponent(typeof(UnityEngine.CharacterController)));
+                yield return new UnityEngine.WaitForSeconds(1);
+                UnityEngine.Object.Destroy(this.gameObject);
             }
         }
     }
-    public virtual void  LookAtPlayer (UnityEngine.Transform p){
+    public virtual void  LookAtPlayer (UnityEngine.Transform target){
         // The aim point is one unit above the target's pivot; LineOfSight uses the same offset.
-        UnityEngine.Vector3 playerTargetAime3 = new UnityEngine.Vector3(p.position.x,p.position.y+(1), p.position.z);
+        UnityEngine.Vector3 aimPoint = new UnityEngine.Vector3(target.position.x,target.position.y+(1), target.position.z);
           //rotate this object towards the player
         UnityEngine.Quaternion targetRotation;
         UnityEngine.Vector3 targetPos = new UnityEngine.Vector3();
@@ -288,18 +288,18 @@ public class TurretController : UnityEngine.MonoBehaviour {
             // A ground turret aims straight at the target only when it is above the turret.
             // Otherwise it points level along its own right axis toward the target's side, so it
             // never aims below the horizon.
-            if (p.position.y > transform.position.y) targetPos = playerTargetAime3 - rotateSection.position;
+            if (target.position.y > transform.position.y) targetPos = aimPoint - rotateSection.position;
             else{
-                if (p.position.x > transform.position.x) targetPos = transform.right;
+                if (target.position.x > transform.position.x) targetPos = transform.right;
                 else targetPos = transform.right * (-1);
             }
         }
         if (turretType == TurretTypes.Air){
             // Air turrets mirror this: they aim directly only at targets below them, and otherwise
             // point level to the side.
-            if (p.position.y < transform.position.y) targetPos = playerTargetAime3 - rotateSection.position;
+            if (target.position.y < transform.position.y) targetPos = aimPoint - rotateSection.position;
             else{
-                if (p.position.x > transform.position.x) targetPos = transform.right;
+                if (target.position.x > transform.position.x) targetPos = transform.right;
                 else targetPos = transform.right * (-1);
             }
         }
@@ -313,15 +313,15 @@ public class TurretController : UnityEngine.MonoBehaviour {
         // rather than snapping.
         rotateSection.rotation = UnityEngine.Quaternion.Lerp(rotateSection.rotation, targetRotation, UnityEngine.Time.deltaTime * turretSpeed);
     }
-    public virtual bool  InFireRange (UnityEngine.Transform p){
+    public virtual bool  InFireRange (UnityEngine.Transform target){
         int layerMask = 1 << 10;
         UnityEngine.Collider[] hits = UnityEngine.Physics.OverlapSphere(transform.position, fireRange, layerMask);
         bool inFireRange =  false;
         if (  UnityScript.Lang.Extensions.get_length(hits) < 1) return false;
-        else foreach (UnityEngine.Collider enemy in hits) if (p == enemy.transform) inFireRange = true;
+        else foreach (UnityEngine.Collider enemy in hits) if (target == enemy.transform) inFireRange = true;
         return inFireRange;
     }
-    public virtual bool  LineOfSight (UnityEngine.Transform p){
+    public virtual bool  LineOfSight (UnityEngine.Transform target){
         int layerMask = 1 << 12;
         layerMask = ~layerMask;
         // This needs a child at the path TurretHolder/TurretGun/Barrel; once OnHit destroys
@@ -330,7 +330,7 @@ public class TurretController : UnityEngine.MonoBehaviour {
         UnityEngine.RaycastHit hit;
         // Sight is blocked only when the first thing hit is tagged "Environment"; hitting nothing
         // or hitting anything else counts as clear.
-        if (UnityEngine.Physics.Linecast(gunPosition, new UnityEngine.Vector3(p.position.x,p.position.y+(1),p.position.z), out hit))
+        if (UnityEngine.Physics.Linecast(gunPosition, new UnityEngine.Vector3(target.position.x,target.position.y+(1),target.position.z), out hit))
             if (hit.transform.tag == "Environment") return false;
             else return true;
         else return true;
@@ -454,7 +454,7 @@ public class Autotype : UnityEngine.MonoBehaviour {
             if (sound) audio.PlayOneShot(sound);
             // The first character appears at once and each later one after letterPause; "Hi" at
             // 0.2 is complete after 0.2 seconds.
-            yield return (UnityEngine.WaitForSeconds) new UnityEngine.WaitForSeconds(letterPause);
+            yield return new UnityEngine.WaitForSeconds(letterPause);
         }
     }
     public virtual void  Main (){
@@ -476,11 +476,11 @@ public class CombineMesh : UnityEngine.MonoBehaviour {
             // stood in the scene.
             combine[i].transform = (UnityEngine.Matrix4x4) UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(Boo.Lang.Runtime.RuntimeServices.GetSlice(meshFilters, string.Empty, new object[]{i}), "transform"), "localToWorldMatrix");
             bool value = false;
-            object member = Boo.Lang.Runtime.RuntimeServices.GetSlice(meshFilters, string.Empty, new object[]{i});
-            object member2 = UnityScript.Lang.UnityRuntimeServices.GetProperty(member, "gameObject");
+            object meshFilter = Boo.Lang.Runtime.RuntimeServices.GetSlice(meshFilters, string.Empty, new object[]{i});
+            object meshObject = UnityScript.Lang.UnityRuntimeServices.GetProperty(meshFilter, "gameObject");
             // Each source object is switched off so only the combined mesh renders.
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(member2, "active", value);
-            UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[]{new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(member, "gameObject", member2), new UnityScript.Lang.UnityRuntimeServices.SliceValueTypeChange(meshFilters, i, member)});
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(meshObject, "active", value);
+            UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[]{new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(meshFilter, "gameObject", meshObject), new UnityScript.Lang.UnityRuntimeServices.SliceValueTypeChange(meshFilters, i, meshFilter)});
         }
         // A new mesh is assigned first, so the combination does not write into a shared mesh
         // asset.
@@ -571,7 +571,7 @@ public class PauseMenu : UnityEngine.MonoBehaviour {
         }       else {
             iTween.MoveTo(gameObject, new UnityEngine.Vector3(0,20,-50), 0.5f);
             isPaused =  false;
-            foreach (UnityEngine.GameObject stopGO2 in stopList) if (stopGO2) stopGO2.SendMessage("Enable");
+            foreach (UnityEngine.GameObject stopGO in stopList) if (stopGO) stopGO.SendMessage("Enable");
         }
     }
     public virtual void  OnGUI (){
@@ -580,7 +580,7 @@ public class PauseMenu : UnityEngine.MonoBehaviour {
             if (UnityEngine.GUI.Button(new UnityEngine.Rect(300,350,200,38), "Resume", buttonStyle)){
                 iTween.MoveTo(gameObject, new UnityEngine.Vector3(0,20,-50), 0.5f);
                 isPaused =  false;
-                foreach (UnityEngine.GameObject stopGO3 in stopList) if (stopGO3) stopGO3.SendMessage("Enable");
+                foreach (UnityEngine.GameObject stopGO in stopList) if (stopGO) stopGO.SendMessage("Enable");
             }
             // Restart reloads the level named by levelNumber on the OfflineLevel component of the
             // object called "OfflineLevelControl"; that object must exist.
