@@ -2,11 +2,8 @@
  * Reloads the current level when an object tagged Player enters this trigger.
  */
 using System;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]

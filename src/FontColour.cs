@@ -2,11 +2,8 @@
  * At Start, sets the colour of this object's TextMesh font material to fontColour.
  */
 using System;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]
@@ -21,16 +18,16 @@ public class FontColour : MonoBehaviour
 	public virtual void Start()
 	{
 		Color color = fontColour;
-		object component = GetComponent(typeof(TextMesh));
-		object property = UnityRuntimeServices.GetProperty(component, "font");
-		object property2 = UnityRuntimeServices.GetProperty(property, "material");
-		RuntimeServices.SetProperty(property2, "color", color);
+		object textMesh = GetComponent(typeof(TextMesh));
+		object font = UnityRuntimeServices.GetProperty(textMesh, "font");
+		object material = UnityRuntimeServices.GetProperty(font, "material");
+		RuntimeServices.SetProperty(material, "color", color);
 		// The changed material is written back onto the font, and the font back onto the TextMesh,
 		// innermost first, so the colour change reaches the component that was read.
 		UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[2]
 		{
-			new UnityRuntimeServices.MemberValueTypeChange(property, "material", property2),
-			new UnityRuntimeServices.MemberValueTypeChange(component, "font", property)
+			new UnityRuntimeServices.MemberValueTypeChange(font, "material", material),
+			new UnityRuntimeServices.MemberValueTypeChange(textMesh, "font", font)
 		});
 	}
 

@@ -2,12 +2,7 @@
  * Spins the object about its local z axis at 500 degrees per second, whatever the frame rate.
  */
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
-using UnityScript.Lang;
 
 [Serializable]
 public class Rotate : MonoBehaviour

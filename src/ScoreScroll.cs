@@ -3,12 +3,7 @@
  * starts one fade at the halfway point and destroys itself once duration has passed.
  */
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
-using UnityScript.Lang;
 
 [Serializable]
 public class ScoreScroll : MonoBehaviour

@@ -3,11 +3,8 @@
  * and hides all others. Changing that string switches the reticle.
  */
 using System;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]
@@ -23,20 +20,20 @@ public class ci : MonoBehaviour
 	public virtual void Update()
 	{
 		object components = gameObject.GetComponents(typeof(Reticle));
-		int num = 0;
-		object obj = null;
+		int i = 0;
+		object reticle = null;
 		// The length and names are read through late-bound calls. With no Reticle components, the
 		// loop does nothing.
-		for (num = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", num, UnityRuntimeServices.GetProperty(components, "length"))); num = checked(num + 1))
+		for (i = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", i, UnityRuntimeServices.GetProperty(components, "length"))); i++)
 		{
-			obj = RuntimeServices.GetSlice(components, string.Empty, new object[1] { num });
-			if (RuntimeServices.EqualityOperator(RuntimeServices.Invoke(obj, "GetName", new object[0]), ReticleType))
+			reticle = RuntimeServices.GetSlice(components, string.Empty, new object[1] { i });
+			if (RuntimeServices.EqualityOperator(RuntimeServices.Invoke(reticle, "GetName", new object[0]), ReticleType))
 			{
-				RuntimeServices.SetProperty(obj, "visible", true);
+				RuntimeServices.SetProperty(reticle, "visible", true);
 			}
 			else
 			{
-				RuntimeServices.SetProperty(obj, "visible", false);
+				RuntimeServices.SetProperty(reticle, "visible", false);
 			}
 		}
 	}
