@@ -52,8 +52,8 @@ public class RocketFire : MonoBehaviour
 		rocket.SetLauncher(gameObject);
 		
 		//Ignore hitting self
-		Physics.IgnoreCollision((Collider)tempMissile.collider,
-			(Collider)transform.root.collider);
+		Physics.IgnoreCollision(tempMissile.collider,
+			transform.root.collider);
 			
 		tracerRender.enabled = true;
 		firedRocket = true;
@@ -67,9 +67,9 @@ public class RocketFire : MonoBehaviour
 		int layerMask = 1 << 8;
 		layerMask = ~layerMask;
 		
-		Vector3 point = gunAim.transform.forward;
+		Vector3 direction = gunAim.transform.forward;
 		
-		Ray ray = new Ray(gunAim.transform.position,point);
+		Ray ray = new Ray(gunAim.transform.position,direction);
 		
 		RaycastHit hit;
 		

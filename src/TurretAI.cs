@@ -197,7 +197,7 @@ public class TurretAI : MonoBehaviour {
 		if(fireEffect != null)
 			Instantiate(fireEffect, endOfBarrel.position, rotatingPart.rotation);
 		GameObject instProjectile = (GameObject)Instantiate(projectilePrefab.gameObject, endOfBarrel.position, rotatingPart.rotation);
-		Rigidbody instProjectileRigidbody = ((Rigidbody)instProjectile.rigidbody);
+		Rigidbody instProjectileRigidbody = instProjectile.rigidbody;
 		// VelocityChange sets the launch speed directly, regardless of mass.
 		instProjectileRigidbody.AddForce(rotatingPart.transform.TransformDirection(Vector3.forward).normalized * projectileSpeed, ForceMode.VelocityChange);
 	}
@@ -213,7 +213,7 @@ public class TurretAI : MonoBehaviour {
 			if(hitEffect != null) {
 				Instantiate(hitEffect, hit.point, rotatingPart.rotation);
 			}
-			GameObject hitObject = (GameObject)hit.collider.gameObject;
+			GameObject hitObject = hit.collider.gameObject;
 			hitObject.BroadcastMessage("ShotByTurret", this, SendMessageOptions.DontRequireReceiver);
 		} else {
 			if(missEffect != null) {

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using System.Collections;
 using Boo.Lang.Runtime;
@@ -48,18 +47,17 @@ public class WeaponController : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		bool hasLazerSight = true;
 		networkSetup = (PlayerNetworkSetup)this.GetComponent(typeof(PlayerNetworkSetup));
 		statusController = (StatusController)this.GetComponent("StatusController");
 		gunAimController = (GunAimController)this.GetComponent("GunAimController");
 		EquipWeapon(statusController.equippedWeapon);
 		weaponStats = (Weapon)currentWeapon.GetComponent("Weapon");
-		if (weaponStats.laserSight == hasLazerSight) {
+		if (weaponStats.laserSight) {
 			laserRender = (LineRenderer)currentWeapon.GetComponent(typeof(LineRenderer));
-			laserRender.SetPosition((int)0, transform.position);
-			laserRender.SetPosition((int)1, transform.position);
-			laserRender.SetWidth((float)0.07, (float)0.07);
-			laserRender.SetColors(new Color((float)1, (float)0.5, (float)0, (float)1), new Color((float)1, (float)0, (float)0, (float)0.5));
+			laserRender.SetPosition(0, transform.position);
+			laserRender.SetPosition(1, transform.position);
+			laserRender.SetWidth(0.07f, 0.07f);
+			laserRender.SetColors(new Color(1f, 0.5f, 0f, 1f), new Color(1f, 0f, 0f, 0.5f));
 			laserRender.material.renderQueue += 1;
 			laserRender.enabled = true;
 			laserDot = (GameObject)Instantiate(weaponStats.laserDot, transform.position, Quaternion.identity);
@@ -77,10 +75,9 @@ public class WeaponController : MonoBehaviour
 
 	public virtual void LateUpdate ()
 	{
-		bool hasLazerSight = true;
 		if (statusController.specialMode == true) {
 			if (statusController.playerClass != "Tracer" && statusController.playerClass != "Chaser") {
-				if (weaponStats.laserSight == hasLazerSight && (Network.player == networkSetup.owner || statusController.online == false)) {
+				if (weaponStats.laserSight && (Network.player == networkSetup.owner || statusController.online == false)) {
 					if (gunAimController.shouldLook == true) {
 						laserRay.origin = weaponStats.barrel.position;
 						laserRay.direction = gunAimController.aimVector;
@@ -89,16 +86,15 @@ public class WeaponController : MonoBehaviour
 						laserRay.origin = weaponStats.barrel.position;
 						laserRay.direction = weaponStats.barrel.right;
 					}
-					int zValue = 0;
-					Vector3 tempVector = laserRay.origin;
-					tempVector.z = (float) zValue;
-					laserRay.origin = tempVector;
-					laserRender.SetPosition((int) 0, laserRay.origin);
+					Vector3 origin = laserRay.origin;
+					origin.z = 0f;
+					laserRay.origin = origin;
+					laserRender.SetPosition(0, laserRay.origin);
 					hit = default(RaycastHit);
 					int layerMask = 12032;
 					layerMask = ~layerMask;
 					if (Physics.Raycast(laserRay, out hit, 50, layerMask)) {
-						laserRender.SetPosition((int)1, hit.point);
+						laserRender.SetPosition(1, hit.point);
 						laserHitPos = hit.point;
 						RuntimeServices.SetProperty((object)(laserDot.GetComponent(typeof(MeshRenderer))), "enabled", (object)(true));
 						laserDot.transform.position = hit.point;
@@ -106,8 +102,8 @@ public class WeaponController : MonoBehaviour
 					}
 					else {
 						RuntimeServices.SetProperty((object)(laserDot.GetComponent(typeof(MeshRenderer))), "enabled", (object)(false));
-						laserHitPos = laserRay.GetPoint((float)50);
-						laserRender.SetPosition((int)1, laserHitPos);
+						laserHitPos = laserRay.GetPoint(50f);
+						laserRender.SetPosition(1, laserHitPos);
 					}
 				}
 				else if (laserRender) {
@@ -140,7 +136,7 @@ public class WeaponController : MonoBehaviour
 			}
 		}
 		else {
-			if (weaponStats.laserSight == hasLazerSight && Network.player == networkSetup.owner) {
+			if (weaponStats.laserSight && Network.player == networkSetup.owner) {
 				if (gunAimController.shouldLook == true) {
 					laserRay.origin = weaponStats.barrel.position;
 					laserRay.direction = gunAimController.aimVector;
@@ -149,23 +145,22 @@ public class WeaponController : MonoBehaviour
 					laserRay.origin = weaponStats.barrel.position;
 					laserRay.direction = weaponStats.barrel.right;
 				}
-				int zValue = 0;
-				Vector3 tempVector = laserRay.origin;
-				tempVector.z = (float) zValue;
-				laserRay.origin = tempVector;
-				laserRender.SetPosition((int) 0, laserRay.origin);
+				Vector3 origin = laserRay.origin;
+				origin.z = 0f;
+				laserRay.origin = origin;
+				laserRender.SetPosition(0, laserRay.origin);
 				int layerMask = 9984;
 				layerMask = ~layerMask;
 				if (Physics.Raycast(laserRay, out hit, 50, layerMask)) {
-					laserRender.SetPosition((int)1, hit.point);
+					laserRender.SetPosition(1, hit.point);
 					laserHitPos = hit.point;
 					laserDot.transform.position = hit.point;
 					laserDot.transform.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
 					RuntimeServices.SetProperty((object)(laserDot.GetComponent(typeof(MeshRenderer))), "enabled", (object)(true));
 				}
 				else {
-					laserHitPos = laserRay.GetPoint((float)50);
-					laserRender.SetPosition((int)1, laserHitPos);
+					laserHitPos = laserRay.GetPoint(50f);
+					laserRender.SetPosition(1, laserHitPos);
 					RuntimeServices.SetProperty((object)(laserDot.GetComponent(typeof(MeshRenderer))), "enabled", (object)(false));
 				}
 			}
@@ -258,19 +253,19 @@ public class WeaponController : MonoBehaviour
 				firstShot = false;
 			}
 			if (weaponStats.recoil.x > 0 || weaponStats.recoil.y > 0) {
-				iTween.ShakePosition(Camera.main.gameObject, new Vector3(weaponStats.recoil.x, weaponStats.recoil.y, (float)0), 0.5f);
+				iTween.ShakePosition(Camera.main.gameObject, new Vector3(weaponStats.recoil.x, weaponStats.recoil.y, 0f), 0.5f);
 			}
 
 			Quaternion bulletRotation = Quaternion.LookRotation(ray.direction, new Vector3(0, 0, 1));
 			if (weaponStats.isProjectile) {
-				Vector3 tempPos = ray.GetPoint((float)1);
-				tempPos.z = 0;
-				object tempBullet = Instantiate(weaponStats.projectile, tempPos, bulletRotation);
-				BulletController tempBulletController = (BulletController)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(tempBullet, "GetComponent", new object[1] {typeof(BulletController)}, typeof(MonoBehaviour)), typeof(BulletController));
-				tempBulletController.online = statusController.online;
-				tempBulletController.SetDirection(ray.direction);
-				if (tempBulletController.isRocket) {
-					tempBulletController.weaponController = this;
+				Vector3 bulletPos = ray.GetPoint(1f);
+				bulletPos.z = 0;
+				object bullet = Instantiate(weaponStats.projectile, bulletPos, bulletRotation);
+				BulletController bulletController = (BulletController)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(bullet, "GetComponent", new object[1] {typeof(BulletController)}, typeof(MonoBehaviour)), typeof(BulletController));
+				bulletController.online = statusController.online;
+				bulletController.SetDirection(ray.direction);
+				if (bulletController.isRocket) {
+					bulletController.weaponController = this;
 				}
 				if (statusController.specialMode == true) {
 					this.SendMessage("PlaySound", "Gunshot2");
@@ -279,7 +274,7 @@ public class WeaponController : MonoBehaviour
 					this.SendMessage("PlaySound", "Gunshot1");
 				}
 				if (statusController.online == true) {
-					networkView.RPC("InstantiateNetworkBullet", RPCMode.Others, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(tempBullet, "transform"), "position"), UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(tempBullet, "transform"), "rotation"), ray.direction);
+					networkView.RPC("InstantiateNetworkBullet", RPCMode.Others, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(bullet, "transform"), "position"), UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(bullet, "transform"), "rotation"), ray.direction);
 				}
 			}
 			else {
@@ -293,12 +288,12 @@ public class WeaponController : MonoBehaviour
 					else {
 						this.SendMessage("PlaySound", "Gunshot1");
 					}
-					object tempBullet = Instantiate(weaponStats.projectile, new Vector3(hit.point.x, hit.point.y, (float)0), bulletRotation);
-					BulletController tempBulletController = (BulletController)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(tempBullet, "GetComponent", new object[1] {typeof(BulletController)}, typeof(MonoBehaviour)), typeof(BulletController));
-					tempBulletController.online = statusController.online;
-					tempBulletController.SetDirection(ray.direction);
+					object bullet = Instantiate(weaponStats.projectile, new Vector3(hit.point.x, hit.point.y, 0f), bulletRotation);
+					BulletController bulletController = (BulletController)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(bullet, "GetComponent", new object[1] {typeof(BulletController)}, typeof(MonoBehaviour)), typeof(BulletController));
+					bulletController.online = statusController.online;
+					bulletController.SetDirection(ray.direction);
 					if (statusController.online == true) {
-						networkView.RPC("InstantiateNetworkBullet", RPCMode.Others, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(tempBullet, "transform"), "position"), UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(tempBullet, "transform"), "rotation"), ray.direction);
+						networkView.RPC("InstantiateNetworkBullet", RPCMode.Others, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(bullet, "transform"), "position"), UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(bullet, "transform"), "rotation"), ray.direction);
 					}
 				}
 				else {
@@ -317,7 +312,7 @@ public class WeaponController : MonoBehaviour
 		}
 		gunLight.enabled = true;
 		muzzleFlash.ShowMuzzle();
-		yield return new WaitForSeconds((float)0.05);
+		yield return new WaitForSeconds(0.05f);
 		gunLight.enabled = false;
 		muzzleFlash.HideMuzzle();
 		if (clipCount == 0 && weaponStats.magazineSize > 0) {
@@ -331,7 +326,7 @@ public class WeaponController : MonoBehaviour
 		StartCoroutine_Auto(HideLaser());
 		gunLight.enabled = true;
 		muzzleFlash.ShowMuzzle();
-		yield return new WaitForSeconds((float)0.05);
+		yield return new WaitForSeconds(0.05f);
 		gunLight.enabled = false;
 		muzzleFlash.HideMuzzle();
 		
@@ -354,20 +349,20 @@ public class WeaponController : MonoBehaviour
 		StartCoroutine_Auto(HideLaser());
 		this.SendMessage("FireGun");
 		if (weaponStats.secondaryRecoil.x > 0 || weaponStats.secondaryRecoil.y > 0) {
-			iTween.ShakePosition(Camera.main.gameObject, new Vector3(weaponStats.secondaryRecoil.x, weaponStats.secondaryRecoil.y, (float)0), 0.5f);
+			iTween.ShakePosition(Camera.main.gameObject, new Vector3(weaponStats.secondaryRecoil.x, weaponStats.secondaryRecoil.y, 0f), 0.5f);
 		}
 
 		Quaternion bulletRotation = Quaternion.LookRotation(ray.direction, new Vector3(0, 0, 1));
-		object tempBullet = Instantiate(weaponStats.secondaryProjectile, ray.GetPoint((float)1), bulletRotation);
-		UnityRuntimeServices.Invoke(RuntimeServices.Invoke(tempBullet, "GetComponent", new object[1] {typeof(BulletController)}), "SetDirection", new object[1] {ray.direction}, typeof(MonoBehaviour));
-		BulletController tempBulletController = (BulletController)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(tempBullet, "GetComponent", new object[1] {typeof(BulletController)}, typeof(MonoBehaviour)), typeof(BulletController));
-		tempBulletController.online = statusController.online;
-		tempBulletController.SetDirection(ray.direction);
-		if (tempBulletController.isRocket) {
-			tempBulletController.weaponController = this;
+		object bullet = Instantiate(weaponStats.secondaryProjectile, ray.GetPoint(1f), bulletRotation);
+		UnityRuntimeServices.Invoke(RuntimeServices.Invoke(bullet, "GetComponent", new object[1] {typeof(BulletController)}), "SetDirection", new object[1] {ray.direction}, typeof(MonoBehaviour));
+		BulletController bulletController = (BulletController)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(bullet, "GetComponent", new object[1] {typeof(BulletController)}, typeof(MonoBehaviour)), typeof(BulletController));
+		bulletController.online = statusController.online;
+		bulletController.SetDirection(ray.direction);
+		if (bulletController.isRocket) {
+			bulletController.weaponController = this;
 		}
 		RuntimeServices.SetProperty((object)(currentWeapon.Find("GunLight").GetComponent(typeof(Light))), "enabled", (object)(true));
-		yield return new WaitForSeconds((float)0.05);
+		yield return new WaitForSeconds(0.05f);
 		RuntimeServices.SetProperty((object)(currentWeapon.Find("GunLight").GetComponent(typeof(Light))), "enabled", (object)(false));
 
 		if (weaponStats.magazineSize > 0) {
@@ -383,11 +378,11 @@ public class WeaponController : MonoBehaviour
 		this.SendMessage("ReloadGun");
 		this.SendMessage("PlaySound", "Reload");
 		reloading = true;
-		if (weaponStats.laserSight == true) {
+		if (weaponStats.laserSight) {
 			laserRender.enabled = false;
 		}
-		yield return new WaitForSeconds((float)weaponStats.reloadTime);
-		if (weaponStats.laserSight == true) {
+		yield return new WaitForSeconds(weaponStats.reloadTime);
+		if (weaponStats.laserSight) {
 			laserRender.enabled = true;
 		}
 		if (weaponStats.magazineSize > 0) {
@@ -398,11 +393,11 @@ public class WeaponController : MonoBehaviour
 	
 	public virtual Ray RandomizeRay (Ray originalRay, float randomZone)
 	{
-		Vector3 intermediatePoint = originalRay.GetPoint((float)10000);
+		Vector3 intermediatePoint = originalRay.GetPoint(10000f);
 		Vector3 rotatedVector = default(Vector3);
-		float rand = randomZone * UnityEngine.Random.Range(-1f, 1f);
-		rotatedVector.x = intermediatePoint.x * Mathf.Cos(rand * 0.017453292f) - intermediatePoint.y * Mathf.Sin(rand * 0.017453292f);
-		rotatedVector.y = intermediatePoint.x * Mathf.Sin(rand * 0.017453292f) + intermediatePoint.y * Mathf.Cos(rand * 0.017453292f);
+		float randomAngle = randomZone * UnityEngine.Random.Range(-1f, 1f);
+		rotatedVector.x = intermediatePoint.x * Mathf.Cos(randomAngle * Mathf.Deg2Rad) - intermediatePoint.y * Mathf.Sin(randomAngle * Mathf.Deg2Rad);
+		rotatedVector.y = intermediatePoint.x * Mathf.Sin(randomAngle * Mathf.Deg2Rad) + intermediatePoint.y * Mathf.Cos(randomAngle * Mathf.Deg2Rad);
 		rotatedVector.z = 0;
 		return new Ray(originalRay.origin, rotatedVector - originalRay.origin);
 	}
@@ -413,7 +408,7 @@ public class WeaponController : MonoBehaviour
 			if (weaponStats.laserSight) {
 				LaserOff();
 			}
-			yield return new WaitForSeconds((float)0.15);
+			yield return new WaitForSeconds(0.15f);
 			if (weaponStats.laserSight && !reloading) {
 				LaserOn();
 			}
@@ -436,7 +431,6 @@ public class WeaponController : MonoBehaviour
 	
 	public virtual IEnumerator ChangeWeapon (Transform weapon)
 	{
-		bool hasLazerSight = true;
 		shootStart = 0;
 		Debug.Log("Changing weapon");
 		if (laserRender) {
@@ -453,18 +447,18 @@ public class WeaponController : MonoBehaviour
 			}
 			gunLight = (Light)currentWeapon.Find("GunLight").GetComponent(typeof(Light));
 			muzzleFlash = (ShowMuzzleFlash)currentWeapon.Find("MuzzleFlash").GetComponent(typeof(ShowMuzzleFlash));
-			if (weaponStats.laserSight == hasLazerSight) {
+			if (weaponStats.laserSight) {
 				laserRender = (LineRenderer)currentWeapon.GetComponent(typeof(LineRenderer));
-				laserRender.SetPosition((int)0, transform.position);
-				laserRender.SetPosition((int)1, transform.position);
-				laserRender.SetWidth((float)0.1, (float)0.1);
-				laserRender.SetColors(new Color((float)1, (float)0.5, (float)0, (float)1), new Color((float)1, (float)0, (float)0, (float)0.5));
+				laserRender.SetPosition(0, transform.position);
+				laserRender.SetPosition(1, transform.position);
+				laserRender.SetWidth(0.1f, 0.1f);
+				laserRender.SetColors(new Color(1f, 0.5f, 0f, 1f), new Color(1f, 0f, 0f, 0.5f));
 				laserRender.material.renderQueue += 1;
 				if (!laserDot) {
 					laserDot = (GameObject)Instantiate(weaponStats.laserDot, transform.position, Quaternion.identity);
 					RuntimeServices.SetProperty((object)(laserDot.GetComponent(typeof(MeshRenderer))), "enabled", (object)(false));
 				}
-				yield return new WaitForSeconds((float)0.3);
+				yield return new WaitForSeconds(0.3f);
 				laserRender.enabled = true;
 			}
 		}

@@ -23,17 +23,17 @@ public class ad : MonoBehaviour
 
     public void Forcefield(bool on) {
         if (!on) {
-            Transform transform = this.transform.Find("GunMesh/Forceshield/Cube");
-            transform.gameObject.active = false;
-            transform.renderer.enabled = false;
+            Transform shieldCube = this.transform.Find("GunMesh/Forceshield/Cube");
+            shieldCube.gameObject.active = false;
+            shieldCube.renderer.enabled = false;
             this.SendMessageUpwards("StartMoving");
         }
     }
 
     public void SpecialAction() {
-        Transform transform = this.transform.Find("GunMesh/Forceshield/Cube");
-        transform.gameObject.active = true;
-        transform.renderer.enabled = true;
+        Transform shieldCube = this.transform.Find("GunMesh/Forceshield/Cube");
+        shieldCube.gameObject.active = true;
+        shieldCube.renderer.enabled = true;
         this.SendMessageUpwards("StopMoving");
     }
 }
