@@ -157,19 +157,17 @@ if(localIsCrouching){
 			if(characterController.height != crouchHeight){
 				characterController.height = crouchHeight;
 				//set the heihgt of the collider so the player is standing at its ground level
-				float collCrouchPos = crouchPos;
-				Vector3 crouchNewPo = characterController.center;
-				crouchNewPo.y = collCrouchPos;
-				characterController.center = crouchNewPo;
+				Vector3 crouchCenter = characterController.center;
+				crouchCenter.y = crouchPos;
+				characterController.center = crouchCenter;
 			}
 		}
 		else{
 			if(characterController.height != standHeight){
 				characterController.height = standHeight;
-				float colleStandPos = standPos;
-				Vector3 standNewPo = characterController.center;
-				standNewPo.y = colleStandPos;
-				characterController.center = standNewPo;
+				Vector3 standCenter = characterController.center;
+				standCenter.y = standPos;
+				characterController.center = standCenter;
 			}
 		}
 

@@ -40,9 +40,9 @@ public class AuthMenuController : MonoBehaviour
 		isMenuShowing = false;
 	}
 
-	public virtual void SetLocalPlayer(Transform t)
+	public virtual void SetLocalPlayer(Transform player)
 	{
-		localPlayer = t;
+		localPlayer = player;
 		statusController = (StatusController)localPlayer.GetComponent(typeof(StatusController));
 		networkSetup = (PlayerNetworkSetup)localPlayer.GetComponent(typeof(PlayerNetworkSetup));
 		authController = (AuthorizationController)GetComponent(typeof(AuthorizationController));
@@ -117,17 +117,17 @@ public class AuthMenuController : MonoBehaviour
 
 	public virtual void ShowMenu()
 	{
-		float f;
-		Vector3 vector;
+		float coordinate;
+		Vector3 containerPosition;
 		UpdateFaces();
-		f = Input.mousePosition.x / Screen.width - menuBG.pixelInset.width / Screen.width / 2;
-		vector = menuContainer.position;
-		vector.x = f;
-		menuContainer.position = vector;
-		f = Input.mousePosition.y / Screen.height - menuBG.pixelInset.height / Screen.height / 2;
-		vector = menuContainer.position;
-		vector.y = f;
-		menuContainer.position = vector;
+		coordinate = Input.mousePosition.x / Screen.width - menuBG.pixelInset.width / Screen.width / 2;
+		containerPosition = menuContainer.position;
+		containerPosition.x = coordinate;
+		menuContainer.position = containerPosition;
+		coordinate = Input.mousePosition.y / Screen.height - menuBG.pixelInset.height / Screen.height / 2;
+		containerPosition = menuContainer.position;
+		containerPosition.y = coordinate;
+		menuContainer.position = containerPosition;
 		chaserGui.enabled = true;
 		tracerGui.enabled = true;
 		commandoGui.enabled = true;
@@ -138,14 +138,13 @@ public class AuthMenuController : MonoBehaviour
 
 	public virtual void HideMenu()
 	{
-		bool flag = true;
 		chaserGui.enabled = false;
 		tracerGui.enabled = false;
 		commandoGui.enabled = false;
 		saboteurGui.enabled = false;
 		menuBG.enabled = false;
 		isMenuShowing = false;
-		if (statusController.authorized == flag && "None" != passAuthTo)
+		if (statusController.authorized && "None" != passAuthTo)
 		{
 			if (Network.isServer)
 			{

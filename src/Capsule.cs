@@ -5,12 +5,8 @@
  */
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]

@@ -3,11 +3,7 @@
  * reaches zero, it sends Triggered on this object.
  */
 using System;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]

@@ -4,11 +4,8 @@
  * ReticleType on the reticle changer (ci), and OnGUI reads it back to show it.
  */
 using System;
-using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using Object = UnityEngine.Object;
-using Object3 = UnityEngine.Object;
 using UnityScript.Lang;
 
 [Serializable]
@@ -50,7 +47,7 @@ public class FPSWalker : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		CharacterController component = (CharacterController)GetComponent(typeof(CharacterController));
+		CharacterController controller = (CharacterController)GetComponent(typeof(CharacterController));
 		if (Input.GetKey(KeyCode.Alpha1) || Input.GetKey(KeyCode.Keypad1))
 		{
 			RuntimeServices.SetProperty(GetComponent("ci"), "ReticleType", "Default");
@@ -82,15 +79,15 @@ public class FPSWalker : MonoBehaviour
 		{
 			// Comparing against the stored height makes the halving happen once per duck rather
 			// than on every step.
-			if (component.height == controllerHeight)
+			if (controller.height == controllerHeight)
 			{
-				component.height = controllerHeight / 2f;
+				controller.height = controllerHeight / 2f;
 			}
 			print("Ducking");
 		}
 		else
 		{
-			component.height = controllerHeight;
+			controller.height = controllerHeight;
 		}
 		if (Input.GetButtonUp("Fire3"))
 		{
@@ -102,7 +99,7 @@ public class FPSWalker : MonoBehaviour
 		{
 			moveDirection.y = moveDirection.y - gravity * Time.deltaTime;
 		}
-		CollisionFlags collisionFlags = component.Move(moveDirection * Time.deltaTime);
+		CollisionFlags collisionFlags = controller.Move(moveDirection * Time.deltaTime);
 		// Only contact below counts as grounded; walls and ceilings don't.
 		grounded = (collisionFlags & CollisionFlags.Below) != 0;
 	}
