@@ -156,7 +156,7 @@ public void ChooseAnimation(){
 if(localIsCrouching){
 			if(characterController.height != crouchHeight){
 				characterController.height = crouchHeight;
-				//set the heihgt of the collider so the player is standing at its ground level
+				//set the height of the collider so the player is standing at its ground level
 				Vector3 crouchCenter = characterController.center;
 				crouchCenter.y = crouchPos;
 				characterController.center = crouchCenter;

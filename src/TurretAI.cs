@@ -121,17 +121,17 @@ public class TurretAI : MonoBehaviour {
 				if(clipCount > 0) {
 					clipCount--;
 					if(clipCount == 0) {
-						reloadTime = Time.time + reloadSpeed*1;
+						reloadTime = Time.time + reloadSpeed;
 						clipCount = clipSize;
 						if(animationComponent != null && reloadAnimation != null)
 							animationComponent.Play(reloadAnimation);
 						if(reloadEffect != null)
 							Instantiate(reloadEffect, endOfBarrel.transform.position, rotatingPart.rotation);
 					} else {
-						reloadTime = Time.time + fireSpeed*1;
+						reloadTime = Time.time + fireSpeed;
 					}
 				} else {
-					reloadTime = Time.time + fireSpeed*1;
+					reloadTime = Time.time + fireSpeed;
 				}
 				// Clearing moved and returning to search makes the turret re-aim before every
 				// shot.
